@@ -30,6 +30,8 @@ public class AdsManager : MonoBehaviour
         {
           
             rewarded = false;
+            m_interstitialRequestTime = DateTime.UtcNow;
+            IronSource.Agent.loadInterstitial();
           
         }
         matches++;
@@ -149,8 +151,8 @@ public class AdsManager : MonoBehaviour
 
     static void InterstitialAdReadyEvent()
     {
-        // TimeSpan.Seconds is only the seconds part (-59 to 59), not TotalSeconds.
-        if ((m_interstitialRequestTime - DateTime.UtcNow).Seconds <= 5)
+        // Shown only when the ad is ready within 5 seconds of the request.
+        if ((DateTime.UtcNow - m_interstitialRequestTime).TotalSeconds <= 5)
         {
             if (IronSource.Agent.isInterstitialReady())
             {

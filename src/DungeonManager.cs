@@ -170,7 +170,7 @@ public class DungeonManager : MonoBehaviour {
 					}
 				}
 
-				if(bossRoom == null) {
+				if(bossRoom != null) {
 					GetComponent<coDungeonImplementorDinky>().BossRoom = bossRoom;
 				}
 

@@ -24,9 +24,6 @@ public class WorldCard : MonoBehaviour {
 
 	void Start(){
 	
-		// Every saved preference is wiped each time a card starts, so all progress is reset on
-		// this screen.
-		PlayerPrefs.DeleteAll();
 		draggablePanel = this.gameObject.transform.parent.parent.GetComponent<UIScrollView>();
 		dungeon = GameObject.Find("Dungeon");
 		dungeonMgr = dungeon.GetComponent<DungeonManager>();
