@@ -1,0 +1,112 @@
+// Stand-in for the Unity engine's inspector attributes, Screen, audio, Animator, ParticleSystem and the UnityEngine.UI namespace.
+using System;
+
+namespace UnityEngine
+{
+	[AttributeUsage(AttributeTargets.Field)]
+	public sealed class SerializeField : Attribute { }
+
+	[AttributeUsage(AttributeTargets.Field)]
+	public sealed class HideInInspector : Attribute { }
+
+	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
+	public sealed class HeaderAttribute : Attribute
+	{
+		public readonly string header;
+		public HeaderAttribute(string header) { this.header = header; }
+	}
+
+	[AttributeUsage(AttributeTargets.Field)]
+	public sealed class RangeAttribute : Attribute
+	{
+		public readonly float min;
+		public readonly float max;
+		public RangeAttribute(float min, float max) { this.min = min; this.max = max; }
+	}
+
+	[AttributeUsage(AttributeTargets.Class)]
+	public sealed class ExecuteInEditMode : Attribute { }
+
+	[AttributeUsage(AttributeTargets.Class)]
+	public sealed class AddComponentMenu : Attribute
+	{
+		public AddComponentMenu(string menuName) { }
+	}
+
+	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+	public sealed class RequireComponent : Attribute
+	{
+		public Type m_Type0;
+		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
+	}
+
+	// Size of the (absent) screen in pixels; a test may set it.
+	public static class Screen
+	{
+		public static int width { get; set; } = 1280;
+		public static int height { get; set; } = 720;
+	}
+
+	public class AudioClip : Object { }
+
+	// Plays nothing: Play marks the source playing.
+	public class AudioSource : Behaviour
+	{
+		public AudioClip clip;
+		public bool isPlaying { get; private set; }
+
+		public void Play() { isPlaying = true; }
+		public void PlayOneShot(AudioClip clip) { }
+	}
+
+	public static class AudioListener
+	{
+		public static bool pause { get; set; }
+	}
+
+	// The state the Animator last played: its normalizedTime is the scaled time since Play over a
+	// one-second clip, so it reaches 1 a second after Play.
+	public struct AnimatorStateInfo
+	{
+		internal string m_Name;
+		internal float m_NormalizedTime;
+
+		public float normalizedTime { get { return m_NormalizedTime; } }
+
+		// Accepts the bare state name or "Base Layer.<name>".
+		public bool IsName(string name) { return name == m_Name || name == "Base Layer." + m_Name; }
+	}
+
+	public class Animator : Behaviour
+	{
+		const float ClipLength = 1f;
+		string m_State = "";
+		float m_StartTime;
+
+		public void Play(string stateName)
+		{
+			m_State = stateName;
+			m_StartTime = Time.time;
+		}
+
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
+		{
+			return new AnimatorStateInfo { m_Name = m_State, m_NormalizedTime = (Time.time - m_StartTime) / ClipLength };
+		}
+
+		// No blending here: never in a transition.
+		public bool IsInTransition(int layerIndex) { return false; }
+	}
+
+	// Emits nothing; duration is the system's length in seconds (the engine's default 5), settable by the scene.
+	public class ParticleSystem : Component
+	{
+		public float duration { get; set; } = 5f;
+	}
+}
+
+// Named by `using UnityEngine.UI;` only; a namespace needs a type to exist in the assembly.
+namespace UnityEngine.UI
+{
+	static class NamespaceMarker { }
+}
