@@ -119,6 +119,7 @@ namespace UnityEngine
 		public static float deltaTime { get; internal set; }
 		public static float unscaledDeltaTime { get; internal set; }
 		public static float time { get { return (float)Engine.s_Time; } }
+		public static float unscaledTime { get { return (float)Engine.s_UnscaledTime; } }
 	}
 
 	public enum KeyCode { Escape = 27, Space = 32 }
@@ -135,7 +136,7 @@ namespace UnityEngine
 		internal static readonly List<MonoBehaviour> s_Behaviours = new List<MonoBehaviour>();
 		internal static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
 		internal static readonly List<(Object obj, double at)> s_PendingDestroys = new List<(Object, double)>();
-		internal static double s_Time;
+		internal static double s_Time, s_UnscaledTime;
 		internal static long s_Frame;
 		/// <summary>While above 0 (a scene load's handler runs), new objects wait for their Awake/OnEnable.</summary>
 		internal static int s_Defer;
@@ -211,10 +212,16 @@ namespace UnityEngine
 			Time.unscaledDeltaTime = dt;
 			Time.deltaTime = dt * Time.timeScale;
 			s_Time += Time.deltaTime;
+			s_UnscaledTime += dt;
 
 			WakeAll();
-			foreach (MonoBehaviour mb in s_Behaviours.ToArray())
-				if (mb.m_Live && !mb.m_Started && !mb.m_Destroyed) { mb.m_Started = true; Messages.Call(mb, "Start"); }
+			// Behaviours made during another's Start start in the same frame, before any Update.
+			for (bool started = true; started; )
+			{
+				started = false;
+				foreach (MonoBehaviour mb in s_Behaviours.ToArray())
+					if (mb.m_Live && !mb.m_Started && !mb.m_Destroyed) { mb.m_Started = started = true; Messages.Call(mb, "Start"); }
+			}
 			Update("Update");
 			foreach (Coroutine co in s_Coroutines.ToArray())
 				if (!co.m_Done && co.m_YieldFrame < s_Frame &&

@@ -33,7 +33,7 @@ namespace UnityEngine
 			Resources.s_Cache.Clear();
 			PlayerPrefs.DeleteAll();
 			Time.timeScale = 1f;
-			Engine.s_Time = 0;
+			Engine.s_Time = Engine.s_UnscaledTime = 0;
 			Input.s_Pressed.Clear();
 			Input.s_Down.Clear();
 			SceneManagement.SceneManager.s_Pending = null;

@@ -64,8 +64,10 @@ namespace UnityEngine
 		public static bool pause { get; set; }
 	}
 
-	// The state the Animator last played: its normalizedTime is the scaled time since Play over a
-	// one-second clip, so it reaches 1 a second after Play.
+	public enum AnimatorUpdateMode { Normal, UnscaledTime }
+
+	// The state the Animator last played: its normalizedTime is the time since Play (scaled, or
+	// unscaled in UnscaledTime mode) over a one-second clip, so it reaches 1 a second after Play.
 	public struct AnimatorStateInfo
 	{
 		internal string m_Name;
@@ -82,16 +84,19 @@ namespace UnityEngine
 		const float ClipLength = 1f;
 		string m_State = "";
 		float m_StartTime;
+		public AnimatorUpdateMode updateMode;
+
+		float Now { get { return updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledTime : Time.time; } }
 
 		public void Play(string stateName)
 		{
 			m_State = stateName;
-			m_StartTime = Time.time;
+			m_StartTime = Now;
 		}
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
 		{
-			return new AnimatorStateInfo { m_Name = m_State, m_NormalizedTime = (Time.time - m_StartTime) / ClipLength };
+			return new AnimatorStateInfo { m_Name = m_State, m_NormalizedTime = (Now - m_StartTime) / ClipLength };
 		}
 
 		// No blending here: never in a transition.
