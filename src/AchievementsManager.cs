@@ -1,3 +1,4 @@
+using Yoonity;
 using UnityEngine;
 using System.Collections.Generic;
 using Prime31;
@@ -6,9 +7,8 @@ using Prime31;
 /// Keeps the game's achievement counters in PlayerPrefs and unlocks an achievement with the game
 /// services once its counter reaches the goal. Lives across scenes.
 /// </summary>
-public class AchievementsManager : MonoBehaviour {
+public class AchievementsManager : Singleton<AchievementsManager> {
 
-	public static AchievementsManager instance;
 
 	/// <summary>
 	/// Calls made to the game services, counted to keep them down.
@@ -41,13 +41,8 @@ public class AchievementsManager : MonoBehaviour {
 
 	private Dictionary<string, int> values = new Dictionary<string, int>();
 
-	void Awake() {
-		if (instance != null && instance != this) {
-			Destroy(gameObject);
-			return;
-		}
-		instance = this;
-		DontDestroyOnLoad(gameObject);
+	protected override void Awake() {
+		InitSinglenton(true);
 	}
 
 	/// <summary>

@@ -1,3 +1,4 @@
+using Yoonity;
 using UnityEngine;
 
 public enum ChallengeState {
@@ -31,9 +32,8 @@ public class Challenge {
 /// Runs one challenge at a time, in turn through the list; its type, count and state are kept in
 /// PlayerPrefs. Lives across scenes.
 /// </summary>
-public class ChallengeManager : MonoBehaviour {
+public class ChallengeManager : Singleton<ChallengeManager> {
 
-	public static ChallengeManager instance;
 
 	private static readonly Challenge[] challenges = {
 		new Challenge(Challenge.CHALLENGE_TYPE.CH_USED_POTIONS, 5, 100),
@@ -58,13 +58,8 @@ public class ChallengeManager : MonoBehaviour {
 		set { PlayerPrefs.SetInt(COUNT_KEY, value); }
 	}
 
-	void Awake() {
-		if (instance != null && instance != this) {
-			Destroy(gameObject);
-			return;
-		}
-		instance = this;
-		DontDestroyOnLoad(gameObject);
+	protected override void Awake() {
+		InitSinglenton(true);
 	}
 
 	/// <summary>

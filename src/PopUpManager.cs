@@ -1,3 +1,4 @@
+using Yoonity;
 using UnityEngine;
 
 // Scene contract: each scene that shows popups holds an active object named "PopUp" with a PopUp component and
@@ -8,7 +9,7 @@ using UnityEngine;
 /// Shows the scene's one popup window. Lives across scenes; made on first use when no scene holds it.
 /// A new popup replaces one that is open.
 /// </summary>
-public class PopUpManager : MonoBehaviour {
+public class PopUpManager : Singleton<PopUpManager> {
 
 	public enum PopUpButtons {
 		OK,
@@ -17,7 +18,6 @@ public class PopUpManager : MonoBehaviour {
 		CLAIM
 	}
 
-	private static PopUpManager instance;
 
 	public float defaultWidth = 400f;
 	public float buttonsTextOffset = 20f;
@@ -38,13 +38,8 @@ public class PopUpManager : MonoBehaviour {
 		return instance;
 	}
 
-	void Awake() {
-		if (instance != null && instance != this) {
-			Destroy(gameObject);
-			return;
-		}
-		instance = this;
-		DontDestroyOnLoad(gameObject);
+	protected override void Awake() {
+		InitSinglenton(true);
 	}
 
 	/// <summary>
