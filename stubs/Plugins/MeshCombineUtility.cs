@@ -3,7 +3,7 @@ using UnityEngine;
 
 public static class MeshCombineUtility
 {
-	public class MeshInstance
+	public struct MeshInstance
 	{
 		public Mesh mesh;
 		public int subMeshIndex;
