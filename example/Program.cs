@@ -11,8 +11,14 @@ public static class Program
 {
     static string scene = "";
 
-    public static void Main()
+    /// <summary>Each argument KEY=NUMBER is a saved int pref (a later play: FIRST_GAME=1).</summary>
+    public static void Main(string[] args)
     {
+        foreach (string arg in args)
+        {
+            string[] pref = arg.Split('=');
+            PlayerPrefs.SetInt(pref[0], int.Parse(pref[1]));
+        }
         SceneBuilder.Install();
         SceneManager.LoadScene("boot");
         for (int i = 0; i < 300 && (scene == "" || scene == "boot"); i++)

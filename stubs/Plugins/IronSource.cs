@@ -93,6 +93,9 @@ public class IronSourceEvents : MonoBehaviour
 	public static event Action<IronSourcePlacement> onRewardedVideoAdRewardedEvent;
 	public static event Action<IronSourceError> onRewardedVideoAdShowFailedEvent;
 
+	// The SDK keeps its events object (and what the game added beside it) for the whole run.
+	void Awake() { DontDestroyOnLoad(gameObject); }
+
 	internal static void RaiseInterstitialAdReady() { if (onInterstitialAdReadyEvent != null) onInterstitialAdReadyEvent(); }
 	internal static void RaiseInterstitialAdOpened() { if (onInterstitialAdOpenedEvent != null) onInterstitialAdOpenedEvent(); }
 	internal static void RaiseInterstitialAdClosed() { if (onInterstitialAdClosedEvent != null) onInterstitialAdClosedEvent(); }
