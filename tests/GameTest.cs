@@ -31,6 +31,8 @@ namespace Tests
             AdsManager.watchedRewarded = false;
             Constants.tutorialItemEquiped = Constants.tutorialSkillEquiped = false;
             Profile.levelHasStarted = false;
+            IconDictionary.consumableID_IconsDct.Clear(); IconDictionary.statName_IconsDct.Clear();
+            Constants.gameMode = Constants.GAME_MODE.STORY_MODE;
             SceneBuilder.Install();
         }
 
