@@ -28,8 +28,8 @@ public static partial class SceneBuilder
     }
 
     /// <summary>
-    /// "warrior_opt" (Player): stats, skills, the hero model ("barbarian_01/barbarian" and
-    /// "barbarian_01/barbarian_hair"), its weapons, armors (with their pieces) and skill objects.
+    /// "warrior_opt" (Player): stats, skills, a collider, the hero model ("barbarian_01/barbarian"
+    /// and "barbarian_01/barbarian_hair"), its weapons, armors (with their pieces) and skill objects.
     /// </summary>
     static void BuildPlayer()
     {
@@ -37,6 +37,7 @@ public static partial class SceneBuilder
         Add<StatController>(player);
         Add<SkillController>(player);
         PlayerController pc = Add<PlayerController>(player);
+        Add<Collider>(player);
         GameObject model = Obj("barbarian_01", player);
         Material body = NewMaterial("hero_body"), hit = NewMaterial("hit");
         Add<MeshRenderer>(Obj("barbarian", model)).sharedMaterial = body;
@@ -101,23 +102,27 @@ public static partial class SceneBuilder
     }
 
     /// <summary>
-    /// "Dungeon" (DungeonManager with the four world files, generator parts), its exit and boss rooms
-    /// ("PlayerSpawnPoint"), the boss teleport, the chests, "_MapCamera", "ScreenFade" and "Survival".
+    /// "Dungeon" (DungeonManager with the four world files, generator parts), its exit room (with
+    /// the stairs) and boss rooms ("PlayerSpawnPoint"), the boss teleport, the chests, "_MapCamera", "ScreenFade" and "Survival".
     /// </summary>
     static void BuildDungeon(GameObject camera)
     {
         GameObject go = Obj("Dungeon", null);
         DungeonManager dm = Add<DungeonManager>(go);
-        Add<coDungeonImplementorDinky>(go);
+        coDungeonImplementorDinky implementor = Add<coDungeonImplementorDinky>(go);
         Add<csRuntimeGenerator>(go);
         dm.worldsTextAsset = new TextAsset[Constants.MAX_WORLDS];
         for (int i = 0; i < dm.worldsTextAsset.Length; i++)
             dm.worldsTextAsset[i] = Resources.Load<TextAsset>("Worlds/world_0" + i);
         dm.exitRooms = new[] { Obj("exit_room_01", go) };
+        Add<StairsExit2>(dm.exitRooms[0]);
         GameObject bossRoom = Obj("boss_room_01", go);
         Obj("PlayerSpawnPoint", bossRoom).transform.localPosition = new Vector3(0, 0, 5);
         dm.bossRooms = new[] { bossRoom };
         dm.bossRoom = bossRoom;
+        // The generator holds its rooms in the scene too: the XML (parsed once per run) sets them only in the first scene.
+        implementor.Exit = dm.exitRooms[0];
+        implementor.BossRoom = bossRoom;
         GameObject teleport = Obj("BossTeleport", go);
         Add<Collider>(teleport);
         Add<BossTeleport>(teleport);
