@@ -21,6 +21,10 @@ public class Globals : MonoBehaviour {
 	public GameObject boss;
 	public List<GameObject[]> enemiesPrefabs;
 
+	void Start() {
+		UpdateGoldUI();
+	}
+
 	void Update() {
 		levelTime += Time.deltaTime;
 	}
@@ -40,8 +44,9 @@ public class Globals : MonoBehaviour {
 	void ShowStore() {
 		store.gameObject.SetActive(true);
 		PlayerPrefs.SetInt("paused", 0);
-		store.ShowItemStore(false);
+		// Paused first: the item list's snap runs time for its delay, then pauses again.
 		Time.timeScale = 0;
+		store.ShowItemStore(false);
 	}
 
 	/// <summary>
@@ -50,8 +55,8 @@ public class Globals : MonoBehaviour {
 	void StoreButton(bool fromGame) {
 		PlayerPrefs.SetInt("paused", 1);
 		store.gameObject.SetActive(true);
-		store.ShowItemStore(fromGame);
 		Time.timeScale = 0;
+		store.ShowItemStore(fromGame);
 	}
 
 	void ResumeGame() {

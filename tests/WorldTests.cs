@@ -82,7 +82,7 @@ namespace Tests
             Assert.Empty(generator.generations);
             Assert.Equal(1f, Time.timeScale);
 
-            Tap("LevelGrid/02.levelButton_02/Button");
+            Tap("LevelGrid/02.levelButton_02/Button", 0.5f);   // the item list's snap runs time for 0.25 s
             Assert.Equal((0, 1), (DungeonManager.indexOfWorld, DungeonManager.indexOfDungeon));
             Assert.Single(generator.generations);
             Assert.Equal(Find("boss_room_01"), generator.generations[0].bossRoom);
