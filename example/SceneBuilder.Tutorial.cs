@@ -59,10 +59,15 @@ public static partial class SceneBuilder
             step.showTextBox = true;
             step.textBoxPos = row.press ? TUTORIAL_TEXTBOX_POS.UP : TUTORIAL_TEXTBOX_POS.MIDDLE;
             step.requireButtonPressToFinish = row.press;
+            // A card's buy button moves while the store's item list springs to its section.
+            step.possibleMovingTarget = row.target != null && row.target.EndsWith("Button_buy");
             step.callNextStepOnFinish = row.next;
             step.inGameStep = row.inGame;
             step.materialQtAddedOnClick = row.stones;
             step.materialAddedOnClick = ItemForgeCost.UPGRADE_MATERIAL.STONE_01;
+            // Step 10's tap gives the gold for the weapon that step 11 has the player buy.
+            if (row.step == 10)
+                step.currencyAddedOnClick = weaponItems[1].cost;
         }
     }
 }
