@@ -41,7 +41,10 @@ public static partial class SceneBuilder
 
         GameObject about = Obj("Panel_about", ui, false);
         Add<AboutText>(Label(about, "label_about").gameObject);
-        BackButton(about, null, null);
+        Add<UIButtonActivate>(Button(menuGo, "ButtonAbout", null, null)).target = about;
+        UIButtonActivate close = Add<UIButtonActivate>(BackButton(about, null, null));
+        close.target = about;
+        close.state = false;
         GameObject settings = Obj("Panel_Settings", ui, false);
         BackButton(settings, null, null);
 

@@ -1,4 +1,4 @@
-// Replaces the NGUI UI kit's buttons (UIButton, EventDelegate, UIButtonMessage, UIButtonScale): a tap is an OnClick message.
+// Replaces the NGUI UI kit's buttons (UIButton, EventDelegate, UIButtonMessage, UIButtonScale, UIButtonActivate): a tap is an OnClick message.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -56,4 +56,16 @@ public class UIButtonMessage : MonoBehaviour
 
 public class UIButtonScale : MonoBehaviour
 {
+}
+
+// A tap sets target active (state true) or inactive.
+public class UIButtonActivate : MonoBehaviour
+{
+	public GameObject target;
+	public bool state = true;
+
+	void OnClick()
+	{
+		NGUITools.SetActive(target, state);
+	}
 }
