@@ -20,7 +20,6 @@ namespace Prime31
 		public static int leaderboardsShown;
 		public static List<(string leaderboardId, long value)> submittedScores = new List<(string leaderboardId, long value)>();
 		public static List<string> unlockedAchievements = new List<string>();
-		public static Dictionary<string, int> achievementSteps = new Dictionary<string, int>();
 		public static Dictionary<string, long> eventCounts = new Dictionary<string, long>();
 
 		/// <summary>Answers on a later frame: authenticationSucceededEvent, or authenticationFailedEvent when failNextAuthenticate is set.</summary>
@@ -75,17 +74,10 @@ namespace Prime31
 			eventCounts[eventId] = count + steps;
 		}
 
-		public static void unlockAchievement(string achievementId, bool showsCompletionNotification = true)
+		public static void unlockAchievement(string achievementId)
 		{
 			if (!unlockedAchievements.Contains(achievementId))
 				unlockedAchievements.Add(achievementId);
-		}
-
-		public static void incrementAchievement(string achievementId, int numSteps)
-		{
-			int steps;
-			achievementSteps.TryGetValue(achievementId, out steps);
-			achievementSteps[achievementId] = steps + numSteps;
 		}
 
 		/// <summary>Tests: signed out, nothing recorded, no event handlers.</summary>
@@ -97,7 +89,6 @@ namespace Prime31
 			achievementsShown = questListShown = leaderboardsShown = 0;
 			submittedScores.Clear();
 			unlockedAchievements.Clear();
-			achievementSteps.Clear();
 			eventCounts.Clear();
 			GPGManager.ClearHandlers();
 		}
