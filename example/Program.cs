@@ -70,7 +70,7 @@ public static class Program
             Console.WriteLine("not found or inactive: " + path);
     }
 
-    /// <summary>The texts of the active labels, the popup if shown, gold and gems.</summary>
+    /// <summary>The texts of the active labels, the popup if shown, gold and gems, the player's weapon and armor.</summary>
     static void Look()
     {
         foreach (GameObject go in SceneBuilder.AllObjects())
@@ -83,6 +83,9 @@ public static class Program
         if (popUp != null)
             Console.WriteLine("  [PopUp] " + popUp.transform.Find("Title").GetComponent<UILabel>().text + " | " + popUp.transform.Find("Text").GetComponent<UILabel>().text.Replace("\n", " / "));
         Console.WriteLine("  gold " + Profile.gold + ", gems " + Profile.gems);
+        PlayerController player = GameObject.FindWithTag("Player")?.GetComponent<PlayerController>();
+        if (player != null)
+            Console.WriteLine("  player: " + player.weapons[player.currentWeapon].name + ", " + player.armors[player.currentArmor].name);
     }
 }
 
