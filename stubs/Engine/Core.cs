@@ -36,20 +36,8 @@ namespace UnityEngine
 		public static bool operator !=(Object a, Object b) { return !(a == b); }
 		public static implicit operator bool(Object o) { return !IsNull(o); }
 
-		public static Object Instantiate(Object original)
-		{
-			if (original is GameObject go) return Cloner.Clone(go);
-			if (original is Component c)
-			{
-				GameObject clone = Cloner.Clone(c.gameObject);
-				return clone.m_Components[c.gameObject.m_Components.IndexOf(c)];
-			}
-			Object copy = (Object)original.MemberwiseClone();
-			copy.m_Name = original.m_Name + "(Clone)";
-			return copy;
-		}
-
-		public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
+		/// <summary>The game clones GameObjects only.</summary>
+		public static Object Instantiate(Object original) { return Cloner.Clone((GameObject)original); }
 
 		public static void Destroy(Object obj) { Destroy(obj, 0f); }
 		public static void Destroy(Object obj, float t)
@@ -67,17 +55,10 @@ namespace UnityEngine
 
 		public static T FindObjectOfType<T>() where T : Object { return FindObjectsOfType<T>().FirstOrDefault(); }
 
-		/// <summary>Components (or GameObjects) of that type on active GameObjects, in creation order.</summary>
+		/// <summary>Components of that type on active GameObjects, in creation order.</summary>
 		public static T[] FindObjectsOfType<T>() where T : Object
 		{
-			var list = new List<T>();
-			foreach (GameObject go in GameObject.s_All)
-			{
-				if (!go.activeInHierarchy) continue;
-				if (go is T g) list.Add(g);
-				foreach (Component c in go.m_Components) if (c is T t) list.Add(t);
-			}
-			return list.ToArray();
+			return GameObject.s_All.Where(go => go.activeInHierarchy).SelectMany(go => go.m_Components.OfType<T>()).ToArray();
 		}
 	}
 
@@ -114,25 +95,24 @@ namespace UnityEngine
 			Engine.RefreshTree(this);
 		}
 
-		// Lookup over live objects, in creation order: active ones only, as the engine's.
+		// Lookup over live objects, in creation order: active ones only, as the engine's. A name or an "a/b" path.
 		public static GameObject Find(string name)
 		{
 			string[] path = name.Split('/');
-			bool fromRoot = name.StartsWith("/");
 			foreach (GameObject go in s_All)
-				if (go.activeInHierarchy && MatchesPath(go, path, fromRoot)) return go;
+				if (go.activeInHierarchy && MatchesPath(go, path)) return go;
 			return null;
 		}
 
-		static bool MatchesPath(GameObject go, string[] path, bool fromRoot)
+		static bool MatchesPath(GameObject go, string[] path)
 		{
 			Transform t = go.transform;
-			for (int i = path.Length - 1; i >= (fromRoot ? 1 : 0); i--)
+			for (int i = path.Length - 1; i >= 0; i--)
 			{
 				if (t == null || t.gameObject.m_Name != path[i]) return false;
 				t = t.m_Parent;
 			}
-			return !fromRoot || t == null;
+			return true;
 		}
 
 		public static GameObject FindWithTag(string tag)
@@ -161,30 +141,25 @@ namespace UnityEngine
 			return null;
 		}
 
-		public T GetComponentInChildren<T>()
+		public T GetComponentInChildren<T>() { return GetComponentsInChildren<T>().FirstOrDefault(); }
+
+		public T[] GetComponentsInChildren<T>()
 		{
-			foreach (GameObject go in Walk(false))
-				foreach (Component c in go.m_Components) if (c is T t) return t;
-			return default(T);
+			return Walk().SelectMany(go => go.m_Components.OfType<T>()).ToArray();
 		}
 
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+		public Component[] GetComponentsInChildren(Type type)
 		{
-			return Walk(includeInactive).SelectMany(go => go.m_Components.OfType<T>()).ToArray();
+			return Walk().SelectMany(go => go.m_Components.Where(type.IsInstanceOfType)).ToArray();
 		}
 
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
+		/// <summary>This object and its active descendants, depth first; nothing when this one is inactive.</summary>
+		IEnumerable<GameObject> Walk()
 		{
-			return Walk(includeInactive).SelectMany(go => go.m_Components.Where(type.IsInstanceOfType)).ToArray();
-		}
-
-		/// <summary>This object and its descendants, depth first; inactive ones skipped unless asked.</summary>
-		internal IEnumerable<GameObject> Walk(bool includeInactive)
-		{
-			if (!includeInactive && !activeInHierarchy) yield break;
+			if (!activeInHierarchy) yield break;
 			yield return this;
 			foreach (Transform child in m_Transform.m_Children.ToArray())
-				foreach (GameObject go in child.gameObject.Walk(includeInactive)) yield return go;
+				foreach (GameObject go in child.gameObject.Walk()) yield return go;
 		}
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
@@ -193,14 +168,18 @@ namespace UnityEngine
 		{
 			foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
 				if (req.m_Type0 != null && GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
+			Component c = Attach(componentType);
+			if (c is MonoBehaviour mb) Engine.Refresh(mb);
+			return c;
+		}
+
+		/// <summary>A new component of that type on this object, not yet woken.</summary>
+		internal Component Attach(Type componentType)
+		{
 			Component c = (Component)Activator.CreateInstance(componentType, true);
 			c.gameObject = this;
 			m_Components.Add(c);
-			if (c is MonoBehaviour mb)
-			{
-				Engine.s_Behaviours.Add(mb);
-				Engine.Refresh(mb);
-			}
+			if (c is MonoBehaviour mb) Engine.s_Behaviours.Add(mb);
 			return c;
 		}
 
@@ -213,15 +192,12 @@ namespace UnityEngine
 				Debug.LogError("SendMessage " + methodName + " has no receiver!", this);
 		}
 
-		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
-		public void BroadcastMessage(string methodName, object value, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+		public void BroadcastMessage(string methodName)
 		{
 			bool received = false;
-			foreach (GameObject go in Walk(false).ToList())
-				if (go.activeInHierarchy) received |= Messages.Send(go, methodName, value);
-			if (!received && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("BroadcastMessage " + methodName + " has no receiver!", this);
+			foreach (GameObject go in Walk().ToList())
+				if (go.activeInHierarchy) received |= Messages.Send(go, methodName, null);
+			if (!received) Debug.LogError("BroadcastMessage " + methodName + " has no receiver!", this);
 		}
 	}
 
@@ -229,21 +205,17 @@ namespace UnityEngine
 	{
 		public GameObject gameObject { get; internal set; }
 		public Transform transform { get { return gameObject.transform; } }
-		public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
+		public string tag { get { return gameObject.tag; } }
 
 		public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
 		public Component GetComponent(string type) { return gameObject.GetComponent(type); }
 		public T GetComponentInChildren<T>() { return gameObject.GetComponentInChildren<T>(); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return gameObject.GetComponentsInChildren(type, includeInactive); }
+		public T[] GetComponentsInChildren<T>() { return gameObject.GetComponentsInChildren<T>(); }
+		public Component[] GetComponentsInChildren(Type type) { return gameObject.GetComponentsInChildren(type); }
 
 		public void SendMessage(string methodName) { gameObject.SendMessage(methodName); }
-		public void SendMessage(string methodName, SendMessageOptions options) { gameObject.SendMessage(methodName, options); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options = SendMessageOptions.RequireReceiver) { gameObject.SendMessage(methodName, value, options); }
-		public void BroadcastMessage(string methodName) { gameObject.BroadcastMessage(methodName); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { gameObject.BroadcastMessage(methodName, options); }
-		public void BroadcastMessage(string methodName, object value, SendMessageOptions options = SendMessageOptions.RequireReceiver) { gameObject.BroadcastMessage(methodName, value, options); }
 	}
 
 	/// <summary>Finds methods by name on a runtime type (private and inherited too) and calls them as the engine's messages.</summary>
@@ -339,10 +311,7 @@ namespace UnityEngine
 			foreach (Component c in src.m_Components)
 			{
 				if (c is Transform) continue;
-				Component n = (Component)Activator.CreateInstance(c.GetType(), true);
-				n.gameObject = dst;
-				dst.m_Components.Add(n);
-				if (n is MonoBehaviour mb) Engine.s_Behaviours.Add(mb);
+				Component n = dst.Attach(c.GetType());
 				if (n is Behaviour b) b.m_Enabled = ((Behaviour)c).m_Enabled;
 				map[c] = n;
 			}

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's Behaviour, MonoBehaviour, coroutines and yield instructions, Time and Input.
+// Stand-in for the Unity engine's Behaviour, MonoBehaviour, coroutines and yield instructions, Time, Input and its frame loop.
 using System.Collections;
 using System.Collections.Generic;
 

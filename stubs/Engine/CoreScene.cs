@@ -9,7 +9,7 @@ using System.Text.Json.Serialization;
 
 namespace UnityEngine.SceneManagement
 {
-	public enum LoadSceneMode { Single = 0, Additive = 1 }
+	public enum LoadSceneMode { Single = 0 }
 
 	public struct Scene
 	{
@@ -88,7 +88,7 @@ namespace UnityEngine
 				loaded = new GameObject(file);
 				((GameObject)loaded).transform.parent = s_Holder.transform;
 			}
-			else if (systemTypeInstance == typeof(TextAsset) || systemTypeInstance == typeof(Object))
+			else if (systemTypeInstance == typeof(TextAsset))
 				loaded = new TextAsset { bytes = File.ReadAllBytes(found) };
 			else if (typeof(ScriptableObject).IsAssignableFrom(systemTypeInstance))
 				loaded = (Object)JsonSerializer.Deserialize(File.ReadAllText(found), systemTypeInstance, s_Json);
@@ -112,15 +112,9 @@ namespace UnityEngine
 		public static void Save() { }
 	}
 
-	public enum SystemLanguage
-	{
-		Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian,
-		Faroese, Finnish, French, German, Greek, Hebrew, Hungarian, Icelandic, Indonesian, Italian, Japanese, Korean,
-		Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian,
-		Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown,
-	}
+	public enum SystemLanguage { English, German, Japanese, Portuguese }
 
-	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+	public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
 
 	public static class Application
 	{
@@ -135,7 +129,6 @@ namespace UnityEngine
 		public static void Log(object message) { Console.Out.WriteLine("[Log] " + message); }
 		public static void Log(object message, Object context) { Log(message); }
 		public static void LogWarning(object message) { Console.Out.WriteLine("[Warning] " + message); }
-		public static void LogWarning(object message, Object context) { LogWarning(message); }
 		public static void LogError(object message) { Console.Out.WriteLine("[Error] " + message); }
 		public static void LogError(object message, Object context) { LogError(message); }
 	}

@@ -4,19 +4,7 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-	[System.Flags]
-	public enum HideFlags
-	{
-		None = 0,
-		HideInHierarchy = 1,
-		HideInInspector = 2,
-		DontSaveInEditor = 4,
-		NotEditable = 8,
-		DontSaveInBuild = 16,
-		DontUnloadUnusedAsset = 32,
-		DontSave = 52,
-		HideAndDontSave = 61
-	}
+	public enum HideFlags { None = 0, HideAndDontSave = 61 }
 
 	public static class SystemInfo
 	{
@@ -26,8 +14,6 @@ namespace UnityEngine
 
 	public class Camera : Behaviour
 	{
-		float? m_Aspect;
-
 		/// <summary>The first enabled camera on an active object tagged "MainCamera", else null.</summary>
 		public static Camera main
 		{
@@ -39,12 +25,8 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>Width over height: the screen's unless set.</summary>
-		public float aspect
-		{
-			get { return m_Aspect ?? (float)Screen.width / Screen.height; }
-			set { m_Aspect = value; }
-		}
+		/// <summary>The screen's width over its height.</summary>
+		public float aspect { get { return (float)Screen.width / Screen.height; } }
 
 		/// <summary>
 		/// Host-facing: renders one frame. Each enabled MonoBehaviour on the camera's object that has
@@ -65,10 +47,10 @@ namespace UnityEngine
 					if (m != null) { effects.Add((mb, m)); break; }
 				}
 			}
-			RenderTexture source = new RenderTexture(Screen.width, Screen.height, 24);
+			RenderTexture source = new RenderTexture();
 			for (int i = 0; i < effects.Count; i++)
 			{
-				RenderTexture destination = i == effects.Count - 1 ? null : new RenderTexture(Screen.width, Screen.height, 24);
+				RenderTexture destination = i == effects.Count - 1 ? null : new RenderTexture();
 				try { effects[i].m.Invoke(effects[i].mb, new object[] { source, destination }); }
 				catch (TargetInvocationException e) { Debug.LogError(e.InnerException); }
 				source = destination;
@@ -76,21 +58,15 @@ namespace UnityEngine
 		}
 	}
 
-	public class Texture : Object
-	{
-		public virtual int width { get; set; }
-		public virtual int height { get; set; }
-	}
+	// Textures hold no pixels; nothing reads their size.
+	public class Texture : Object { }
 
 	public class Texture2D : Texture
 	{
-		public Texture2D(int width, int height) { this.width = width; this.height = height; }
+		public Texture2D(int width, int height) { }
 	}
 
-	public class RenderTexture : Texture
-	{
-		public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
-	}
+	public class RenderTexture : Texture { }
 
 	/// <summary>Stand-in shader: a test or the scene makes one; isSupported is settable.</summary>
 	public class Shader : Object
@@ -190,13 +166,9 @@ namespace UnityEngine
 	public class Mesh : Object
 	{
 		Vector3[] m_Vertices = new Vector3[0];
-		Vector3[] m_Normals = new Vector3[0];
-		Vector2[] m_Uv = new Vector2[0];
 		List<int[]> m_SubMeshes = new List<int[]> { new int[0] };
 
 		public Vector3[] vertices { get { return (Vector3[])m_Vertices.Clone(); } set { m_Vertices = (Vector3[])value.Clone(); } }
-		public Vector3[] normals { get { return (Vector3[])m_Normals.Clone(); } set { m_Normals = (Vector3[])value.Clone(); } }
-		public Vector2[] uv { get { return (Vector2[])m_Uv.Clone(); } set { m_Uv = (Vector2[])value.Clone(); } }
 		public int vertexCount { get { return m_Vertices.Length; } }
 
 		/// <summary>Get: every sub-mesh's triangles in order. Set: one sub-mesh holding them.</summary>
@@ -223,38 +195,13 @@ namespace UnityEngine
 
 		public int[] GetTriangles(int submesh) { return (int[])m_SubMeshes[submesh].Clone(); }
 		public void SetTriangles(int[] triangles, int submesh) { m_SubMeshes[submesh] = (int[])triangles.Clone(); }
-
-		internal Mesh Copy()
-		{
-			var m = new Mesh { m_Vertices = m_Vertices, m_Normals = m_Normals, m_Uv = m_Uv, m_SubMeshes = new List<int[]>(m_SubMeshes) };
-			m.m_Name = m_Name + " Instance";
-			return m;
-		}
 	}
 
 	public class MeshFilter : Component
 	{
-		Mesh m_Instance;
-
 		public Mesh sharedMesh { get; set; }
 
-		/// <summary>As Renderer.material: the first read copies a shared mesh into this filter's own; a mesh set here is its own.</summary>
-		public Mesh mesh
-		{
-			get
-			{
-				if (sharedMesh != null && !ReferenceEquals(sharedMesh, m_Instance))
-				{
-					m_Instance = sharedMesh.Copy();
-					sharedMesh = m_Instance;
-				}
-				return sharedMesh;
-			}
-			set
-			{
-				m_Instance = value;
-				sharedMesh = value;
-			}
-		}
+		/// <summary>The game only sets it (a combined mesh, its own), so it is the shared mesh.</summary>
+		public Mesh mesh { set { sharedMesh = value; } }
 	}
 }

@@ -12,16 +12,13 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
 	public sealed class HeaderAttribute : Attribute
 	{
-		public readonly string header;
-		public HeaderAttribute(string header) { this.header = header; }
+		public HeaderAttribute(string header) { }
 	}
 
 	[AttributeUsage(AttributeTargets.Field)]
 	public sealed class RangeAttribute : Attribute
 	{
-		public readonly float min;
-		public readonly float max;
-		public RangeAttribute(float min, float max) { this.min = min; this.max = max; }
+		public RangeAttribute(float min, float max) { }
 	}
 
 	[AttributeUsage(AttributeTargets.Class)]
@@ -40,22 +37,21 @@ namespace UnityEngine
 		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
 	}
 
-	// Size of the (absent) screen in pixels; a test may set it.
+	// Size of the (absent) screen in pixels.
 	public static class Screen
 	{
-		public static int width { get; set; } = 1280;
-		public static int height { get; set; } = 720;
+		public static int width { get; } = 1280;
+		public static int height { get; } = 720;
 	}
 
 	public class AudioClip : Object { }
 
-	// Plays nothing: Play marks the source playing.
+	// Plays nothing.
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		public bool isPlaying { get; private set; }
 
-		public void Play() { isPlaying = true; }
+		public void Play() { }
 		public void PlayOneShot(AudioClip clip) { }
 	}
 
@@ -71,9 +67,8 @@ namespace UnityEngine
 	public struct AnimatorStateInfo
 	{
 		internal string m_Name;
-		internal float m_NormalizedTime;
 
-		public float normalizedTime { get { return m_NormalizedTime; } }
+		public float normalizedTime { get; internal set; }
 
 		// Accepts the bare state name or "Base Layer.<name>".
 		public bool IsName(string name) { return name == m_Name || name == "Base Layer." + m_Name; }
@@ -96,17 +91,17 @@ namespace UnityEngine
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
 		{
-			return new AnimatorStateInfo { m_Name = m_State, m_NormalizedTime = (Now - m_StartTime) / ClipLength };
+			return new AnimatorStateInfo { m_Name = m_State, normalizedTime = (Now - m_StartTime) / ClipLength };
 		}
 
 		// No blending here: never in a transition.
 		public bool IsInTransition(int layerIndex) { return false; }
 	}
 
-	// Emits nothing; duration is the system's length in seconds (the engine's default 5), settable by the scene.
+	// Emits nothing; duration is the system's length in seconds (the engine's default 5).
 	public class ParticleSystem : Component
 	{
-		public float duration { get; set; } = 5f;
+		public float duration { get; } = 5f;
 	}
 }
 

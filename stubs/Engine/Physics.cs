@@ -6,13 +6,7 @@ namespace UnityEngine
 		public bool enabled { get; set; } = true;
 	}
 
-	public enum ForceMode
-	{
-		Force = 0,
-		Impulse = 1,
-		VelocityChange = 2,
-		Acceleration = 5
-	}
+	public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2 }
 
 	// No solver: forces and torques are only recorded (last one and its mode) for a test to read.
 	public class Rigidbody : Component
@@ -25,13 +19,13 @@ namespace UnityEngine
 		public Vector3 lastTorque { get; private set; }
 		public ForceMode lastTorqueMode { get; private set; }
 
-		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
+		public void AddForce(Vector3 force, ForceMode mode)
 		{
 			lastForce = force;
 			lastForceMode = mode;
 		}
 
-		public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
+		public void AddTorque(Vector3 torque, ForceMode mode)
 		{
 			lastTorque = torque;
 			lastTorqueMode = mode;

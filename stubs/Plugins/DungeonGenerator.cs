@@ -22,9 +22,6 @@ public class csRuntimeGenerator : MonoBehaviour
 	public void GenerateRuntimeDungeon()
 	{
 		coDungeonImplementorDinky implementor = GetComponent<coDungeonImplementorDinky>();
-		if (implementor != null)
-			generations.Add((implementor.Exit, implementor.BossRoom));
-		else
-			generations.Add((null, null));
+		generations.Add((implementor?.Exit, implementor?.BossRoom));
 	}
 }

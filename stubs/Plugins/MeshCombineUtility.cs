@@ -1,4 +1,5 @@
-// Stand-in for Unity's standard-assets MeshCombineUtility: a working combine into one mesh (triangle strips are not made; generateStrips is ignored).
+// Stand-in for Unity's standard-assets MeshCombineUtility: a working combine of vertices and triangles into one mesh (generateStrips is ignored).
+using System.Collections.Generic;
 using UnityEngine;
 
 public static class MeshCombineUtility
@@ -10,57 +11,25 @@ public static class MeshCombineUtility
 		public Matrix4x4 transform;
 	}
 
+	// The instances' vertices moved by their matrices, and their sub-meshes' triangles offset to match.
 	public static Mesh Combine(MeshInstance[] combines, bool generateStrips)
 	{
-		int vertexCount = 0;
-		int triangleCount = 0;
-		bool anyNormals = false;
-		bool anyUv = false;
+		List<Vector3> vertices = new List<Vector3>();
+		List<int> triangles = new List<int>();
 		foreach (MeshInstance combine in combines)
 		{
 			if (combine.mesh == null) continue;
-			vertexCount += combine.mesh.vertexCount;
-			triangleCount += combine.mesh.GetTriangles(combine.subMeshIndex).Length;
-			anyNormals |= combine.mesh.normals.Length == combine.mesh.vertexCount && combine.mesh.vertexCount > 0;
-			anyUv |= combine.mesh.uv.Length == combine.mesh.vertexCount && combine.mesh.vertexCount > 0;
-		}
-
-		Vector3[] vertices = new Vector3[vertexCount];
-		Vector3[] normals = new Vector3[vertexCount];
-		Vector2[] uv = new Vector2[vertexCount];
-		int[] triangles = new int[triangleCount];
-
-		int offset = 0;
-		int triangleOffset = 0;
-		foreach (MeshInstance combine in combines)
-		{
-			if (combine.mesh == null) continue;
-			Vector3[] meshVertices = combine.mesh.vertices;
-			Vector3[] meshNormals = combine.mesh.normals;
-			Vector2[] meshUv = combine.mesh.uv;
-			for (int i = 0; i < meshVertices.Length; i++)
-				vertices[offset + i] = combine.transform.MultiplyPoint(meshVertices[i]);
-			if (meshNormals.Length == meshVertices.Length)
-				for (int i = 0; i < meshNormals.Length; i++)
-					normals[offset + i] = combine.transform.MultiplyVector(meshNormals[i]).normalized;
-			if (meshUv.Length == meshVertices.Length)
-				for (int i = 0; i < meshUv.Length; i++)
-					uv[offset + i] = meshUv[i];
-
-			int[] meshTriangles = combine.mesh.GetTriangles(combine.subMeshIndex);
-			for (int i = 0; i < meshTriangles.Length; i++)
-				triangles[triangleOffset + i] = meshTriangles[i] + offset;
-
-			offset += meshVertices.Length;
-			triangleOffset += meshTriangles.Length;
+			int offset = vertices.Count;
+			foreach (Vector3 v in combine.mesh.vertices)
+				vertices.Add(combine.transform.MultiplyPoint(v));
+			foreach (int t in combine.mesh.GetTriangles(combine.subMeshIndex))
+				triangles.Add(t + offset);
 		}
 
 		Mesh mesh = new Mesh();
 		mesh.name = "Combined Mesh";
-		mesh.vertices = vertices;
-		if (anyNormals) mesh.normals = normals;
-		if (anyUv) mesh.uv = uv;
-		mesh.triangles = triangles;
+		mesh.vertices = vertices.ToArray();
+		mesh.triangles = triangles.ToArray();
 		return mesh;
 	}
 }

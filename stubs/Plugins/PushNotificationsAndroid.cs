@@ -6,12 +6,9 @@ public class PushNotificationsAndroid
 	public static PushNotificationsAndroid instance = new PushNotificationsAndroid();
 
 	public List<(string text, int seconds)> scheduled = new List<(string text, int seconds)>();
-	public int clearCount;
-
 	public void clearLocalNotifications()
 	{
 		scheduled.Clear();
-		clearCount++;
 	}
 
 	public void scheduleLocalNotification(string text, int seconds)

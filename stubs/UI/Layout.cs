@@ -66,8 +66,7 @@ public class SpringPanel : MonoBehaviour
 		float t = Mathf.Clamp(strength * Time.unscaledDeltaTime, 0f, 1f);
 		Vector3 before = transform.localPosition;
 		Vector3 after = before + (target - before) * t;
-		Vector3 d = after - target;
-		if (d.x * d.x + d.y * d.y + d.z * d.z <= 0.001f * 0.001f)
+		if ((after - target).sqrMagnitude <= 0.001f * 0.001f)
 		{
 			after = target;
 			enabled = false;

@@ -59,24 +59,9 @@ public class TweenColor : UITweener
 	public Color from = Color.white;
 	public Color to = Color.white;
 
-	private UIWidget mWidget;
-
-	public Color value
-	{
-		get { return Widget().color; }
-		set { Widget().color = value; }
-	}
-
-	private UIWidget Widget()
-	{
-		if (mWidget == null)
-			mWidget = GetComponent<UIWidget>();
-		return mWidget;
-	}
-
 	protected override void OnUpdate(float factor, bool isFinished)
 	{
-		value = new Color(from.r + (to.r - from.r) * factor, from.g + (to.g - from.g) * factor,
+		GetComponent<UIWidget>().color = new Color(from.r + (to.r - from.r) * factor, from.g + (to.g - from.g) * factor,
 			from.b + (to.b - from.b) * factor, from.a + (to.a - from.a) * factor);
 	}
 }
