@@ -9,12 +9,9 @@ public static partial class SceneBuilder
     /// </summary>
     static void BuildBoot()
     {
-        Add<GameTimerManager>(Obj("GameTimerManager", null));
-        Add<AchievementsManager>(Obj("AchievementsManager", null));
-        Add<ChallengeManager>(Obj("ChallengeManager", null));
-        Add<QuestsManager>(Obj("QuestsManager", null));
-        Add<PopUpManager>(Obj("PopUpManager", null));
-        Add<ShareManager>(Obj("ShareManager", null));
+        foreach (System.Type manager in new[] { typeof(GameTimerManager), typeof(AchievementsManager), typeof(ChallengeManager),
+                                                typeof(QuestsManager), typeof(PopUpManager), typeof(ShareManager) })
+            Obj(manager.Name, null).AddComponent(manager);
 
         GameObject root = Obj("InitPlugins", null);
         InitPlugins init = Add<InitPlugins>(root);

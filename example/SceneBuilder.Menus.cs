@@ -49,8 +49,8 @@ public static partial class SceneBuilder
         BackButton(settings, null, null);
 
         Add<DebugYoonManager>(Label(ui, "DebugYoon", "debug").gameObject);
-        GameObject corrected = Label(ui, "label_corrected", "").gameObject;
-        Set(Add<TextCorrectorapFont>(Obj("TextCorrector", ui)), "go", corrected);
+        GameObject corrected = Label(ui, "label_corrected").gameObject;
+        Set(Child<TextCorrectorapFont>(ui, "TextCorrector"), "go", corrected);
     }
 
     static PlayServicesMenuButton ServicesButton(GameObject parent, string name, PlayServicesMenuButton.ButtonType type, string handler)

@@ -46,8 +46,8 @@ public static partial class SceneBuilder
 
         Button(storeGo, "ButtonNext", storeGo, "NextButton");
         store.backButton = BackButton(storeGo, camera, "LoadMainMenu");
-        store.fadeRight = Add<UIAnchor>(Obj("FadeRight", storeGo)).gameObject;
-        store.fadeLeft = Add<UIAnchor>(Obj("FadeLeft", storeGo)).gameObject;
+        store.fadeRight = Child<UIAnchor>(storeGo, "FadeRight").gameObject;
+        store.fadeLeft = Child<UIAnchor>(storeGo, "FadeLeft").gameObject;
         store.freeGems = Obj("FreeGems", storeGo);
         store.smsButton = Obj("ButtonSMS", storeGo);
         store.inGameHUD = new GameObject[0];
@@ -117,28 +117,8 @@ public static partial class SceneBuilder
                 StoreItem.ItemType.Accessory, 300 * i, "STR_SHOP_ACCESSORY_" + i.ToString("00"));
             acc.accessoryModifier = ByLevel(accessoryStats[i - 1], StatModifierType.Flat, 10 * i);
         }
-        weaponItems = new StoreItem[WeaponCount];
-        storeWeapons = new GameObject[WeaponCount];
-        for (int i = 0; i < WeaponCount; i++)
-        {
-            StoreItem w = weaponItems[i] = Card(grid, "00Weapon" + i.ToString("00"), "card_item_armor", "weapon_" + i.ToString("00"),
-                StoreItem.ItemType.Weapon, 400 * i, "STR_SHOP_WEAPON_" + i.ToString("00"));
-            w.itemIndex = i;
-            w.itemObject = playerWeapons[i];
-            w.defaultState = i == 0 ? StoreItem.State.Equipped : StoreItem.State.Locked;
-            storeWeapons[i] = w.transform.parent.parent.gameObject;
-        }
-        armorItems = new StoreItem[ArmorCount];
-        storeArmors = new GameObject[ArmorCount];
-        for (int i = 0; i < ArmorCount; i++)
-        {
-            StoreItem a = armorItems[i] = Card(grid, "01Armor" + (i + 1).ToString("00"), "card_item_armor", "barbarian_set_" + (i + 1).ToString("00"),
-                StoreItem.ItemType.Armor, 400 * i, "STR_SHOP_ARMOR_" + (i + 1).ToString("00"));
-            a.itemIndex = i;
-            a.itemObject = playerArmors[i];
-            a.defaultState = i == 0 ? StoreItem.State.Equipped : StoreItem.State.Locked;
-            storeArmors[i] = a.transform.parent.parent.gameObject;
-        }
+        weaponItems = GearCards(grid, "00Weapon", "weapon_", 0, StoreItem.ItemType.Weapon, "STR_SHOP_WEAPON_", playerWeapons, out storeWeapons);
+        armorItems = GearCards(grid, "01Armor", "barbarian_set_", 1, StoreItem.ItemType.Armor, "STR_SHOP_ARMOR_", playerArmors, out storeArmors);
 
         // Real-money cards; the store drops 4, 5, 8 and 9 in the default version.
         string[] iap = { "04Gold01", "04Gold02", "04Gold03", "05Gems01", "04Gold04", "04Gold05", "05Gems02", "05Gems03", "05Gems04", "05Gems05" };
@@ -174,6 +154,23 @@ public static partial class SceneBuilder
         if (type == StoreItem.ItemType.Consumable || type == StoreItem.ItemType.Accessory)
             Button(card, "Button_equip", buy, "EquipItem");
         return item;
+    }
+
+    /// <summary>One card per player model, numbered from first; the first is worn at the start.</summary>
+    static StoreItem[] GearCards(GameObject grid, string name, string idPrefix, int first, StoreItem.ItemType type, string nameKey, GameObject[] models, out GameObject[] cards)
+    {
+        StoreItem[] items = new StoreItem[models.Length];
+        cards = new GameObject[models.Length];
+        for (int i = 0; i < models.Length; i++)
+        {
+            string number = (i + first).ToString("00");
+            StoreItem item = items[i] = Card(grid, name + number, "card_item_armor", idPrefix + number, type, 400 * i, nameKey + number);
+            item.itemIndex = i;
+            item.itemObject = models[i];
+            item.defaultState = i == 0 ? StoreItem.State.Equipped : StoreItem.State.Locked;
+            cards[i] = item.transform.parent.parent.gameObject;
+        }
+        return items;
     }
 
     static StatModifierByLevel ByLevel(StatType stat, StatModifierType type, float baseAmount)

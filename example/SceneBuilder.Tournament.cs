@@ -16,14 +16,9 @@ public static partial class SceneBuilder
         manager.tournamentStore = storeGo;
         TournamentStore store = Add<TournamentStore>(storeGo);
         store.tabButtonGrid = Obj("TabButtons", storeGo).transform;
-        string[] tabs = { "Rewards", "Draw", "Gold", "Gems" };
-        store.IAPTabButtons = new GameObject[2];
-        foreach (string tab in tabs)
-        {
-            GameObject b = StateButton(store.tabButtonGrid.gameObject, "Tab" + tab, storeGo, "Show" + tab + "Tab", tab);
-            if (tab == "Gold" || tab == "Gems")
-                store.IAPTabButtons[tab == "Gold" ? 0 : 1] = b;
-        }
+        GameObject[] tabs = System.Array.ConvertAll(new[] { "Rewards", "Draw", "Gold", "Gems" },
+            tab => StateButton(store.tabButtonGrid.gameObject, "Tab" + tab, storeGo, "Show" + tab + "Tab", tab));
+        store.IAPTabButtons = new[] { tabs[2], tabs[3] };
         store.playButton = Button(storeGo, "ButtonPlay", storeGo, "PlayButton");
         store.loadingUI = Obj("Loading", storeGo, false);
         BackButton(storeGo, storeGo, "BackButton");
@@ -91,13 +86,13 @@ public static partial class SceneBuilder
         draw.drawButtonCurrency = Sprite(drawButton, "sprite_currency");
         draw.fade = Tween<TweenColor>(Sprite(tab, "Fade").gameObject);
 
-        string[] kinds = { "Weapon", "Armor", "Consumable", "Skill" };
+        StoreItem.ItemType[] kinds = { StoreItem.ItemType.Weapon, StoreItem.ItemType.Armor, StoreItem.ItemType.Consumable, StoreItem.ItemType.Skill };
         draw.itemCards = new TournamentItemCard[kinds.Length];
         for (int i = 0; i < kinds.Length; i++)
         {
             GameObject root = Obj("Card" + kinds[i], tab);
             TournamentItemCard card = draw.itemCards[i] = Add<TournamentItemCard>(root);
-            card.itemType = (StoreItem.ItemType)System.Enum.Parse(typeof(StoreItem.ItemType), kinds[i]);
+            card.itemType = kinds[i];
             card.itemCard = Obj("card", root);
             card.itemNameLabel = Label(root, "label_name");
             card.questionLabel = Label(root, "label_question", "?");

@@ -40,8 +40,8 @@ public static partial class SceneBuilder
         Add<Collider>(player);
         GameObject model = Obj("barbarian_01", player);
         Material body = NewMaterial("hero_body"), hit = NewMaterial("hit");
-        Add<MeshRenderer>(Obj("barbarian", model)).sharedMaterial = body;
-        Add<MeshRenderer>(Obj("barbarian_hair", model)).sharedMaterial = NewMaterial("hero_hair");
+        Child<MeshRenderer>(model, "barbarian").sharedMaterial = body;
+        Child<MeshRenderer>(model, "barbarian_hair").sharedMaterial = NewMaterial("hero_hair");
 
         GameObject weapons = Obj("Weapons", player);
         playerWeapons = pc.weapons = new GameObject[WeaponCount];
@@ -128,7 +128,7 @@ public static partial class SceneBuilder
         Add<BossTeleport>(teleport);
         camera.GetComponent<Globals>().chests = new[] { Obj("Chest01", go), Obj("Chest02", go), Obj("Chest03", go) };
 
-        Add<Camera>(Obj("_MapCamera", null));
+        Child<Camera>(null, "_MapCamera");
         Tween<TweenColor>(Sprite(hud, "ScreenFade").gameObject);
 
         GameObject survival = Obj("Survival", null);

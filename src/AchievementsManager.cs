@@ -46,13 +46,11 @@ public class AchievementsManager : Singleton<AchievementsManager> {
 	}
 
 	/// <summary>
-	/// Loads the saved counters and unlocks what was reached while signed out.
+	/// Reloads the saved counters (GetKeyValue reads each on first use) and unlocks what was
+	/// reached while signed out.
 	/// </summary>
 	public void Initialize() {
 		values.Clear();
-		foreach (string key in achievements.Keys) {
-			values[key] = PlayerPrefs.GetInt(VALUE_PREFIX + key, 0);
-		}
 		RefreshAchievements();
 	}
 

@@ -14,6 +14,7 @@ public class Globals : MonoBehaviour {
 	public ItemSlots itemSlots;
 	public GameObject[] chests;
 
+	/// <summary>Seconds played in the current level.</summary>
 	public float levelTime;
 
 	public GameObject bossPrefab;
@@ -42,19 +43,20 @@ public class Globals : MonoBehaviour {
 	/// Opens the store on the item shop at a level start and stops the game behind it.
 	/// </summary>
 	void ShowStore() {
-		store.gameObject.SetActive(true);
-		PlayerPrefs.SetInt("paused", 0);
-		// Paused first: the item list's snap runs time for its delay, then pauses again.
-		Time.timeScale = 0;
-		store.ShowItemStore(false);
+		OpenItemStore(0, false);
 	}
 
 	/// <summary>
 	/// Opens the item shop during a game; "paused" makes the store's next button resume the game.
 	/// </summary>
 	void StoreButton(bool fromGame) {
-		PlayerPrefs.SetInt("paused", 1);
+		OpenItemStore(1, fromGame);
+	}
+
+	void OpenItemStore(int paused, bool fromGame) {
+		PlayerPrefs.SetInt("paused", paused);
 		store.gameObject.SetActive(true);
+		// Paused first: the item list's snap runs time for its delay, then pauses again.
 		Time.timeScale = 0;
 		store.ShowItemStore(fromGame);
 	}

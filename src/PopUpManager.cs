@@ -19,8 +19,8 @@ public class PopUpManager : Singleton<PopUpManager> {
 	}
 
 
-	public float defaultWidth = 400f;
-	public float buttonsTextOffset = 20f;
+	const float DEFAULT_WIDTH = 400f;
+	const float BUTTONS_TEXT_OFFSET = 20f;
 
 	private PopUp popUp;
 
@@ -62,11 +62,11 @@ public class PopUpManager : Singleton<PopUpManager> {
 			popUp.icon.spriteName = icon;
 		}
 
-		float popUpWidth = width > 0f ? width : defaultWidth;
+		float popUpWidth = width > 0f ? width : DEFAULT_WIDTH;
 		if (action != null) {
-			popUp.CreatePopUpButtons(title, text, popUpWidth, buttonsTextOffset, action);
+			popUp.CreatePopUpButtons(title, text, popUpWidth, BUTTONS_TEXT_OFFSET, action);
 		} else {
-			popUp.CreatePopUpButtons(title, text, popUpWidth, buttonsTextOffset);
+			popUp.CreatePopUpButtons(title, text, popUpWidth, BUTTONS_TEXT_OFFSET);
 		}
 	}
 

@@ -39,10 +39,6 @@ public class StatModifier : ICloneable
 	/// <summary>Seconds; above 0 the modifier counts down and ends at 0.</summary>
 	public float Duration;
 
-	public StatModifier()
-	{
-	}
-
 	public StatModifier(StatType stat, StatModifierType type, float amount)
 	{
 		StatName = stat;

@@ -248,7 +248,6 @@ public class StoreItem : MonoBehaviour
 	{
 		if (tutorial)
 		{
-			GameObject player = GameObject.FindWithTag("Player");
 			switch (type)
 			{
 			case ItemType.Weapon:
@@ -259,7 +258,7 @@ public class StoreItem : MonoBehaviour
 			case ItemType.Skill:
 				Skill skill = itemObject.GetComponent<Skill>();
 				skill.SetSkillLevel(Math.Max(1, itemLevel));
-				player.GetComponent<SkillController>().EquipSkill(slot, skill);
+				GameObject.FindWithTag("Player").GetComponent<SkillController>().EquipSkill(slot, skill);
 				m_tutorialSlot = slot;
 				break;
 			}

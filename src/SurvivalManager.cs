@@ -27,7 +27,6 @@ public class SurvivalManager : MonoBehaviour {
 
 	private List<GameObject> enemies = new List<GameObject>();
 	private GameObject boss;
-	private int waveSize;
 
 	/// <summary>
 	/// Resets the round to its starting wave.
@@ -69,9 +68,10 @@ public class SurvivalManager : MonoBehaviour {
 		enemies.RemoveAll(enemy => enemy == null);
 		if (enemies.Count > 0 || boss != null) return;
 
-		totalEnemiesKilled += waveSize;
-		if (waves[currentWave].gemPrize > 0) {
-			Profile.AddGem(waves[currentWave].gemPrize, true);
+		Wave cleared = waves[currentWave];
+		totalEnemiesKilled += cleared.enemies + (cleared.boss ? 1 : 0);
+		if (cleared.gemPrize > 0) {
+			Profile.AddGem(cleared.gemPrize, true);
 		}
 		currentWave++;
 		if (currentWave < waves.Length) {
@@ -89,11 +89,9 @@ public class SurvivalManager : MonoBehaviour {
 			enemy.transform.position = point.position;
 			enemies.Add(enemy);
 		}
-		waveSize = wave.enemies;
 		if (wave.boss) {
 			boss = (GameObject)Instantiate(bossPrefab);
 			boss.transform.position = bossSpawnPoint.position;
-			waveSize++;
 		}
 	}
 }

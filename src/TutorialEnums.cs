@@ -2,7 +2,6 @@
 /// What a tutorial step is about; kept on each step for the inspector.
 /// </summary>
 public enum TOPICS {
-	GENERAL,
 	IN_GAME,
 	STORE
 }

@@ -7,7 +7,6 @@ namespace Yoonity.Game
 	[Flags]
 	public enum GameTimerOptions
 	{
-		NONE = 0,
 		/// <summary>Time that passed while the game was closed counts toward charges.</summary>
 		ALLOW_UNSAVED_TIME = 1,
 		/// <summary>The charges and the clock are kept in PlayerPrefs.</summary>
