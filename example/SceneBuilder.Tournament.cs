@@ -106,7 +106,7 @@ public static partial class SceneBuilder
                 Sprite(row, "StatIcon");
                 Label(row, "StatLabel");
             }
-            GameObject up = StateButton(root, "ButtonUpgrade", tab, "Upgrade" + kinds[i] + "Button");
+            GameObject up = StateButton(card.itemCard, "ButtonUpgrade", tab, "Upgrade" + kinds[i] + "Button");
             card.upgradeButton = up.GetComponent<UIButtonState>();
             card.upgradeButtonLabel = up.transform.Find("Label").GetComponent<UILabel>();
             card.upgradeButtonCost = Label(up, "label_cost");

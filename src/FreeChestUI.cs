@@ -136,7 +136,7 @@ public class FreeChestUI : Singleton<FreeChestUI> {
 
         if ( m_timer != null ) {
 
-            if ( !m_opened && m_timer.value >= 1 ) {
+            if ( !m_opened && !m_rewardInTween && m_timer.value >= 1 ) {
 
                 m_rewardInTween = true;
 
@@ -266,8 +266,8 @@ public class FreeChestUI : Singleton<FreeChestUI> {
 
             } else {
 
-                // A tap while a reward is still tweening in is ignored so rewards cannot be
-                // skipped.
+                // A tap while the chest opens or a reward is still tweening in is ignored so
+                // rewards cannot be skipped.
                 if ( m_rewardInTween ) {
                     return;
                 }

@@ -43,18 +43,19 @@ public class Globals : MonoBehaviour {
 	/// Opens the store on the item shop at a level start and stops the game behind it.
 	/// </summary>
 	void ShowStore() {
-		OpenItemStore(0, false);
+		OpenItemStore(false);
 	}
 
 	/// <summary>
-	/// Opens the item shop during a game; "paused" makes the store's next button resume the game.
+	/// Opens the item shop during a game (the pause button, the tutorial); "paused" makes the
+	/// store's next button resume the game.
 	/// </summary>
-	void StoreButton(bool fromGame) {
-		OpenItemStore(1, fromGame);
+	void StoreButton() {
+		OpenItemStore(true);
 	}
 
-	void OpenItemStore(int paused, bool fromGame) {
-		PlayerPrefs.SetInt("paused", paused);
+	void OpenItemStore(bool fromGame) {
+		PlayerPrefs.SetInt("paused", fromGame ? 1 : 0);
 		store.gameObject.SetActive(true);
 		// Paused first: the item list's snap runs time for its delay, then pauses again.
 		Time.timeScale = 0;

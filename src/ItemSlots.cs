@@ -187,6 +187,8 @@ public class ItemSlots : MonoBehaviour {
 		// Accessories apply their modifier as soon as they are equipped. Consumables apply it only
 		// when used.
 		if (item.type == StoreItem.ItemType.Accessory) ActivateModifier(slot);
+		
+		UpdateSlotShow();
 	}
 	
 	public void AutoEquipConsumable(StoreItem item) {

@@ -50,6 +50,7 @@ public class MainMenu : MonoBehaviour {
 
 	void OnPurchased(string id){
 		if(starterPackButton.activeSelf && id == IAP.instance.starterPackProduct){
+			PlayerPrefs.SetInt("iap_starterPackBought", 1);
 			starterPackButton.SetActive(false);
 		}
 	}

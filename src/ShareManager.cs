@@ -38,6 +38,6 @@ public class ShareManager : MonoBehaviour {
 	}
 	 
 	 public void Share(string message, string url = null, string filePath = null){
-		NPBinding.Sharing.ShareURL(message, url, new VoxelBusters.NativePlugins.eShareOptions[1], null);
+		NPBinding.Sharing.ShareURL(message, url, filePath, new VoxelBusters.NativePlugins.eShareOptions[1], null);
 	}
 }

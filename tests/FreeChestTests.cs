@@ -33,7 +33,8 @@ namespace Tests
             Tap("Store/FreeButtons/ButtonFreeChest");
             Assert.Equal("Tap to open", Text("FreeChest/label_tap"));
             int gold = Profile.gold, gems = Profile.gems, items = Consumables();
-            Tap(video ? "FreeChest/ButtonDouble" : "FreeChest/Chest", 2);
+            Tap(video ? "FreeChest/ButtonDouble" : "FreeChest/Chest");
+            Tap("FreeChest/Chest", 2);   // while it opens: ignored
             Assert.Equal(1, Timer("freeChest").value);
             Assert.Equal(2, Timer("matchChest").value);
 

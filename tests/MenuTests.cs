@@ -54,6 +54,8 @@ namespace Tests
             Assert.True(Find("ButtonStarterPack").activeSelf);
             IAP.instance.CompletePurchaseForTest(IAP.instance.starterPackProduct);
             Assert.False(Find("ButtonStarterPack").activeSelf);
+            Reload();
+            Assert.False(Find("ButtonStarterPack").activeSelf);
         }
 
         [Fact]
@@ -194,6 +196,7 @@ namespace Tests
             Boot();
             ShareManager.instance.ShowShare();
             Assert.Equal(("Come play this dungeon game with me!", Constants.URL_IOS), (Sharing.lastMessage, Sharing.lastURL));
+            Assert.Equal("file://" + Application.streamingAssetsPath + "/dd_img.jpeg", Sharing.lastImagePath);
 
             TextWriter console = Console.Out;
             StringWriter log = new StringWriter();

@@ -77,6 +77,7 @@ namespace Tests
             BootMenu();
             Tap("btnPause", 2f);       // past the tutorial the list snaps to its next item, then stays paused
             Assert.Equal(0f, Time.timeScale);
+            Assert.Equal(1, PlayerPrefs.GetInt("fromGameSequence"));
             Assert.Equal(5 - Find("000Consumable01").transform.localPosition.x, Find("01PanelItems").transform.localPosition.x, 1);
             Tap("ButtonNext");
             Assert.False(Active("Store"));
@@ -154,6 +155,7 @@ namespace Tests
             ItemSlots slots = Get<ItemSlots>("ItemSlots");
             Tap("btnPause");
             Tap(Buy(1));               // instant potion: HP +40
+            Assert.Equal("1", Text("SlotsGrid/Slot01/label_qt"));
             Tap(Buy(5)); Tap(Buy(5));  // rune: damage +5 for 20 s
             Assert.Equal(new[] { Item("consumable_01"), Item("consumable_05"), null }, slots.equippedItems);
             Assert.Equal(StoreItem.State.Equipped, Item("consumable_05").currentState);
@@ -202,6 +204,7 @@ namespace Tests
             Assert.Same(Item("consumable_05"), slots.equippedItems[0]);
             Tap("SlotsGrid/Slot02");
             Assert.Same(Item("consumable_07"), slots.equippedItems[1]);
+            Assert.Equal(("icon_consumable_07", "1"), (Sprite("SlotsGrid/Slot02/sprite_icon"), Text("SlotsGrid/Slot02/label_qt")));
             Assert.Equal(StoreItem.State.Owned, Item("consumable_01").currentState);
 
             Tap("000Consumable07/card_item_potion/Button_equip");

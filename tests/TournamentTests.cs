@@ -40,8 +40,8 @@ namespace Tests
             Assert.Equal(1000, Profile.gold);
             Tap("ButtonDraw", 1f);
             Assert.Equal(900, Profile.gold);
-            Tap("CardArmor/ButtonUpgrade");
-            Tap("CardArmor/ButtonUpgrade");
+            Tap("CardArmor/card/ButtonUpgrade");
+            Tap("CardArmor/card/ButtonUpgrade");
             Assert.Equal(750, Profile.gold);
             Assert.Equal("No draws left", Text("ButtonDraw/Label"));
 
@@ -97,19 +97,20 @@ namespace Tests
         {
             Open(Constants.GAME_MODE.TOURNAMENT);
             Tap("TabDraw");
+            Assert.False(Get<TournamentItemCard>("CardWeapon").upgradeButton.gameObject.activeInHierarchy);   // nothing drawn yet
             SetGold(0);
             Tap("ButtonDraw", 1f);
             string drawn = Drawn;
             Tap("ButtonDraw", 1f);
-            Tap("CardWeapon/ButtonUpgrade");
+            Tap("CardWeapon/card/ButtonUpgrade");
             Assert.Equal(drawn, Drawn);
             Assert.Equal(0, Profile.gold);
             Assert.Equal("Draw again", Text("ButtonDraw/Label"));
-            Assert.Equal("UPGRADE", Text("CardWeapon/ButtonUpgrade/Label"));
+            Assert.Equal("UPGRADE", Text("CardWeapon/card/ButtonUpgrade/Label"));
 
             SetGold(250);
-            Tap("CardWeapon/ButtonUpgrade");
-            Assert.Equal("UPGRADED", Text("CardWeapon/ButtonUpgrade/Label"));
+            Tap("CardWeapon/card/ButtonUpgrade");
+            Assert.Equal("UPGRADED", Text("CardWeapon/card/ButtonUpgrade/Label"));
             Assert.False(SceneBuilder.Tap("ButtonDraw"));
             Find("TabEquipDraw").SendMessage("DrawButton");
             Frames(1f);
@@ -125,8 +126,8 @@ namespace Tests
             SetGold(1000);
             Tap("ButtonDraw", 1f);
             string drawn = Drawn, weapon = Text("CardWeapon/label_name"), consumable = Text("CardConsumable/label_name");
-            Tap("CardWeapon/ButtonUpgrade");
-            Tap("CardSkill/ButtonUpgrade");
+            Tap("CardWeapon/card/ButtonUpgrade");
+            Tap("CardSkill/card/ButtonUpgrade");
             Assert.Equal(700, Profile.gold);
 
             Tap("TournamentStore/ButtonBack", 1f);

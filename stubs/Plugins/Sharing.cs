@@ -30,13 +30,21 @@ namespace VoxelBusters.NativePlugins
 		// The last share, for tests to read.
 		public static string lastMessage;
 		public static string lastURL;
+		public static string lastImagePath;
 		public static eShareOptions[] lastExcludedOptions;
 		public static int shareCount;
 
 		public void ShareURL(string message, string url, eShareOptions[] excludedOptions, SharingCompletion onCompletion)
 		{
+			ShareURL(message, url, null, excludedOptions, onCompletion);
+		}
+
+		// The same share with an image attached (a file path or file URL).
+		public void ShareURL(string message, string url, string imagePath, eShareOptions[] excludedOptions, SharingCompletion onCompletion)
+		{
 			lastMessage = message;
 			lastURL = url;
+			lastImagePath = imagePath;
 			lastExcludedOptions = excludedOptions;
 			shareCount++;
 			if (onCompletion != null)
