@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -70,7 +71,7 @@ public static class Program
             Console.WriteLine("not found or inactive: " + path);
     }
 
-    /// <summary>The texts of the active labels, the popup if shown, gold and gems, the player's weapon and armor.</summary>
+    /// <summary>The texts of the active labels, the popup if shown, gold, gems and the game mode, a running survival wave, the player's weapon and armor.</summary>
     static void Look()
     {
         foreach (GameObject go in SceneBuilder.AllObjects())
@@ -82,7 +83,11 @@ public static class Program
         GameObject popUp = GameObject.Find("PopUp");
         if (popUp != null)
             Console.WriteLine("  [PopUp] " + popUp.transform.Find("Title").GetComponent<UILabel>().text + " | " + popUp.transform.Find("Text").GetComponent<UILabel>().text.Replace("\n", " / "));
-        Console.WriteLine("  gold " + Profile.gold + ", gems " + Profile.gems);
+        Console.WriteLine("  gold " + Profile.gold + ", gems " + Profile.gems + ", mode " + Constants.gameMode);
+        SurvivalManager survival = UnityEngine.Object.FindObjectOfType<SurvivalManager>();
+        if (survival != null && survival.running)
+            Console.WriteLine("  survival wave " + (survival.currentWave + 1) + ": " + string.Join(", ",
+                UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null && t.name.EndsWith("(Clone)")).Select(t => t.name)));
         PlayerController player = GameObject.FindWithTag("Player")?.GetComponent<PlayerController>();
         if (player != null)
             Console.WriteLine("  player: " + player.weapons[player.currentWeapon].name + ", " + player.armors[player.currentArmor].name);

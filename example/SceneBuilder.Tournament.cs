@@ -3,14 +3,18 @@ using UnityEngine;
 public static partial class SceneBuilder
 {
     /// <summary>
-    /// "Tournament" (TournamentManager) and its store (inactive until the tournament starts): the
-    /// rewards tab, the equipment draw with its four item cards, the gold and gems tabs.
+    /// "Tournament" (TournamentManager), the menu's tournament and survival entries, and their store
+    /// (inactive until one opens it): the rewards tab, the equipment draw with its four item cards,
+    /// the gold and gems tabs.
     /// </summary>
     static void BuildTournament(GameObject ui)
     {
         GameObject tournament = Obj("Tournament", ui);
         TournamentManager manager = Add<TournamentManager>(tournament);
-        Button(ui, "ButtonTournament", tournament, "TournamentReset");
+        MainMenu menu = ui.transform.Find("MainMenu").GetComponent<MainMenu>();
+        Set(menu, "tournamentManager", manager);
+        Button(ui, "ButtonTournament", menu.gameObject, "TournamentButton");
+        Set(menu, "survivalButton", Button(ui, "ButtonSurvival", menu.gameObject, "SurvivalButton"));
 
         GameObject storeGo = Obj("TournamentStore", ui, false);
         manager.tournamentStore = storeGo;

@@ -6,9 +6,17 @@ public class MainMenu : MonoBehaviour {
 
 	[SerializeField]
 	private GameObject starterPackButton;
+	[SerializeField]
+	private GameObject survivalButton;
+	[SerializeField]
+	private TournamentManager tournamentManager;
 
 	// Use this for initialization
 	IEnumerator Start () {
+
+		// Back in the menu, levels are story levels again.
+		Constants.gameMode = Constants.GAME_MODE.STORY_MODE;
+		survivalButton.SetActive(PlayerPrefs.GetInt("UnlockedSurvival", 0) == 1);
 
 		// A starter pack bought in an earlier session hides the offer before any purchase event
 		// can arrive.
@@ -79,6 +87,7 @@ public class MainMenu : MonoBehaviour {
 
 				// The flag is saved before the popup, so the unlock message appears only once.
 				PlayerPrefs.SetInt("UnlockedSurvival", 1);
+				survivalButton.SetActive(true);
 				PopUpManager.GetInstance().Show(Localization.Get("STR_UNLOCKED_SURVIVAL_TITLE"), Localization.Get("STR_UNLOCKED_SURVIVAL_TOOLTIP"), PopUpManager.PopUpButtons.OK, new ButtonAction(TutorialController.instance.gameObject, "ShowTutorial", 29));
 
 			}
@@ -92,6 +101,20 @@ public class MainMenu : MonoBehaviour {
 
 	public void StarterPack(){
 		PopUpManager.GetInstance().ShowBuyStarterPack();
+	}
+
+	public void TournamentButton(){
+		OpenTournamentStore(Constants.GAME_MODE.TOURNAMENT);
+	}
+
+	public void SurvivalButton(){
+		OpenTournamentStore(Constants.GAME_MODE.SURVIVAL);
+	}
+
+	// The tournament store serves both modes: its rewards tab and Play follow the mode.
+	void OpenTournamentStore(Constants.GAME_MODE mode){
+		Constants.gameMode = mode;
+		tournamentManager.TournamentReset();
 	}
 
 }

@@ -83,10 +83,12 @@ namespace Tests
             BootMenu();
             Frames(1f);
             Assert.Null(PopUpText);
+            Assert.False(Find("ButtonSurvival").activeSelf);
 
             PlayerPrefs.SetInt("level_07_world_w00", 3);
             Reload();
             Assert.Equal("Survival Unlocked | Survival mode is now open. How many waves can you last?", PopUpText);
+            Assert.True(Find("ButtonSurvival").activeSelf);
             Tap("PopUp/ButtonOk");
             Assert.True(Find("TutorialPanel").activeSelf);
             Assert.Equal("Survival is open! Fight wave after wave.", Text("TextBox/label_text"));

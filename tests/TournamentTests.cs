@@ -8,13 +8,13 @@ namespace Tests
 {
     public class TournamentTests : GameTest
     {
-        /// <summary>Boots to the menu, sets the mode and taps the tournament entry (TournamentReset).</summary>
-        static void Open(Constants.GAME_MODE mode)
+        /// <summary>Boots to the menu (survival unlocked) and taps its tournament or survival entry.</summary>
+        static void Open(string entry)
         {
             PlayerPrefs.SetInt(Constants.FIRST_GAME_KEY, 1);
+            PlayerPrefs.SetInt("UnlockedSurvival", 1);
             Boot();
-            Constants.gameMode = mode;
-            Tap("ButtonTournament");
+            Tap(entry);
         }
 
         static string Drawn
@@ -30,7 +30,7 @@ namespace Tests
         [Fact]
         public void DrawUpgradeAndPlayEquipsTheDrawAndStartsSurvival()
         {
-            Open(Constants.GAME_MODE.SURVIVAL);
+            Open("ButtonSurvival");
             Assert.True(Find("TabRewards").activeInHierarchy);
             Assert.False(Find("TabEquipDraw").activeSelf);
             Tap("TabDraw");
@@ -71,7 +71,7 @@ namespace Tests
         public void EndPaysAndCountsThenTheSpecialRewardIsCollected()
         {
             PlayerPrefs.SetInt(Constants.TOURNAMENT_COMPLETED_GAMES_KEY, 4);
-            Open(Constants.GAME_MODE.TOURNAMENT);
+            Open("ButtonTournament");
             Assert.Equal("Special reward: 4/5 games", Text("label_special_title"));
             Assert.False(Find("ButtonSpecial").activeSelf);
             PlayerPrefs.SetInt(Constants.TOURNAMENT_DRAW_LOCKED_KEY, 1);
@@ -95,7 +95,7 @@ namespace Tests
         [Fact]
         public void UnpaidRedrawOrUpgradeChangesNothingAndAnUpgradeFreezesTheDraw()
         {
-            Open(Constants.GAME_MODE.TOURNAMENT);
+            Open("ButtonTournament");
             Tap("TabDraw");
             Assert.False(Get<TournamentItemCard>("CardWeapon").upgradeButton.gameObject.activeInHierarchy);   // nothing drawn yet
             SetGold(0);
@@ -121,7 +121,7 @@ namespace Tests
         [Fact]
         public void BackRefundsUpgradesAndReopeningRestoresTheLockedDraw()
         {
-            Open(Constants.GAME_MODE.TOURNAMENT);
+            Open("ButtonTournament");
             Tap("TabDraw");
             SetGold(1000);
             Tap("ButtonDraw", 1f);
@@ -134,6 +134,7 @@ namespace Tests
             Assert.Equal(1000, Profile.gold);
             Assert.Equal("menu_new", SceneManager.GetActiveScene().name);
             Assert.False(Find("TournamentStore").activeSelf);
+            Assert.Equal(Constants.GAME_MODE.STORY_MODE, Constants.gameMode);   // levels picked now are story levels
 
             Tap("ButtonTournament");
             Tap("TabDraw");
@@ -149,7 +150,7 @@ namespace Tests
         [Fact]
         public void TheSameHoursSeedGivesTheSameDraw()
         {
-            Open(Constants.GAME_MODE.TOURNAMENT);
+            Open("ButtonTournament");
             int hour = DateTime.UtcNow.Day + DateTime.UtcNow.Hour;
             Tap("TabDraw");
             Tap("ButtonDraw", 1f);
@@ -184,7 +185,7 @@ namespace Tests
         public void SpecialRewardIsRefusedBelowTheThreshold()
         {
             PlayerPrefs.SetInt(Constants.TOURNAMENT_COMPLETED_GAMES_KEY, 4);
-            Open(Constants.GAME_MODE.TOURNAMENT);
+            Open("ButtonTournament");
             int gems = Profile.gems;
             Find("TabRewards").SendMessage("SpecialButton");
             Get<TournamentRewards>("TournamentRewards").Init();
@@ -201,7 +202,7 @@ namespace Tests
             try
             {
                 Constants.SURVIVAL_STARTING_WAVE = 5;
-                Open(Constants.GAME_MODE.SURVIVAL);
+                Open("ButtonSurvival");
                 Assert.Equal("Survival Rewards", Text("TabRewards/label_title"));
                 Assert.Equal("Wave 4|Wave 12|Wave 20", Text("label_wave8") + "|" + Text("label_wave16") + "|" + Text("label_wave24"));
                 Assert.Equal("1|2|3", Text("label_wave8_prize") + "|" + Text("label_wave16_prize") + "|" + Text("label_wave24_prize"));
