@@ -103,7 +103,7 @@ public static partial class SceneBuilder
 
     /// <summary>
     /// "Dungeon" (DungeonManager with the four world files, generator parts), its exit room (with
-    /// the stairs) and boss rooms ("PlayerSpawnPoint"), the boss teleport, the chests, "_MapCamera", "ScreenFade" and "Survival".
+    /// the stairs) and boss rooms ("PlayerSpawnPoint", "_portal"), the boss teleport, the chests, "_MapCamera", "ScreenFade" and "Survival".
     /// </summary>
     static void BuildDungeon(GameObject camera)
     {
@@ -118,6 +118,8 @@ public static partial class SceneBuilder
         Add<StairsExit2>(dm.exitRooms[0]);
         GameObject bossRoom = Obj("boss_room_01", go);
         Obj("PlayerSpawnPoint", bossRoom).transform.localPosition = new Vector3(0, 0, 5);
+        GameObject portal = Obj("_portal", bossRoom);
+        Add<Portal>(portal).exit = Obj("exit", portal, false);
         dm.bossRooms = new[] { bossRoom };
         dm.bossRoom = bossRoom;
         // The generator holds its rooms in the scene too: the XML (parsed once per run) sets them only in the first scene.

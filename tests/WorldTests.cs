@@ -8,15 +8,6 @@ namespace Tests
 {
     public class WorldTests : GameTest
     {
-        /// <summary>Records the messages the dungeon sends to the portal and the boss room.</summary>
-        class Receiver : MonoBehaviour
-        {
-            public string got = "";
-            void LevelCompletionTimeReceiver(int t) { got += "time " + t + ";"; }
-            void LevelEnemiesToKillReceiver(int n) { got += "kill " + n + ";"; }
-            void SetPortalOpen() { got += "portal;"; }
-        }
-
         static void Stars(string world, params int[] stars)
         {
             for (int i = 0; i < stars.Length; i++)
@@ -154,8 +145,7 @@ namespace Tests
             Boot();
             DungeonManager dm = Get<DungeonManager>("Dungeon");
             Globals globals = Get<Globals>("_Main Camera");
-            Receiver portal = new GameObject("_portal").AddComponent<Receiver>();
-            Receiver bossRoom = Find("boss_room_01/PlayerSpawnPoint").AddComponent<Receiver>();
+            Portal portal = Get<Portal>("boss_room_01/_portal");
             dm.setIndexOfWorld(1);
             dm.setIndexOfDungeon(7);
 
@@ -168,9 +158,10 @@ namespace Tests
             Assert.Equal(350, dm.GetCompletionTime(1, 7));
             dm.GetLevelCompletionTime();
             dm.GetLevelEnemiesToKill();
-            Assert.Equal("time 350;kill 33;", portal.got);
+            Assert.Equal((350, 33), (portal.completionTime, portal.enemiesToKill));
+            Assert.False(portal.exit.activeSelf);
             dm.SendMessage("UnlockPortalExitRoom");
-            Assert.Equal("portal;", bossRoom.got);
+            Assert.True(portal.exit.activeSelf);
         }
 
         [Fact]
