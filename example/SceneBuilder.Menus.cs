@@ -42,11 +42,13 @@ public static partial class SceneBuilder
         GameObject about = Obj("Panel_about", ui, false);
         Add<AboutText>(Label(about, "label_about").gameObject);
         Add<UIButtonActivate>(Button(menuGo, "ButtonAbout", null, null)).target = about;
-        UIButtonActivate close = Add<UIButtonActivate>(BackButton(about, null, null));
-        close.target = about;
-        close.state = false;
         GameObject settings = Obj("Panel_Settings", ui, false);
-        BackButton(settings, null, null);
+        foreach (GameObject panel in new[] { about, settings })
+        {
+            UIButtonActivate close = Add<UIButtonActivate>(BackButton(panel, null, null));
+            close.target = panel;
+            close.state = false;
+        }
 
         Add<DebugYoonManager>(Label(ui, "DebugYoon", "debug").gameObject);
         GameObject corrected = Label(ui, "label_corrected").gameObject;

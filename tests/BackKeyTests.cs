@@ -6,11 +6,11 @@ namespace Tests
 {
     public class BackKeyTests : GameTest
     {
-        /// <summary>Tells which window's back button the key pressed (the about and settings ones send nothing).</summary>
+        /// <summary>Tells that the forge window's back button was pressed.</summary>
         class Pressed : MonoBehaviour
         {
-            public static string window;
-            void Send() { window = transform.parent.name; }
+            public static bool sent;
+            void Send() { sent = true; }
         }
 
         static void Back()
@@ -23,27 +23,26 @@ namespace Tests
         public void BackKeyClosesTheFrontmostWindow()
         {
             Boot();                              // the daily bonus popup is up over the store
-            Pressed.window = null;
+            Pressed.sent = false;
             GameObject forge = new GameObject("ItemForge");   // the scene has no forge window
             GameObject back = new GameObject("ButtonBack");
             back.tag = "BackButton";
             back.transform.parent = forge.transform;
-            string[] windows = { "ItemForge", "Panel_about", "Panel_Settings" };
-            foreach (string name in windows)
-            {
-                GameObject window = SceneBuilder.Find(name);
-                window.SetActive(true);
-                window.transform.Find("ButtonBack").gameObject.AddComponent<Pressed>();
-            }
+            back.AddComponent<Pressed>();
+            string[] panels = { "Panel_about", "Panel_Settings" };
+            foreach (string name in panels)
+                SceneBuilder.Find(name).SetActive(true);
 
             Back();
             Assert.Null(PopUpText);
-            Assert.Null(Pressed.window);
-            foreach (string name in windows)
+            Assert.False(Pressed.sent);
+            Back();
+            Assert.True(Pressed.sent);
+            forge.SetActive(false);
+            foreach (string name in panels)
             {
-                Back();
-                Assert.Equal(name, Pressed.window);
-                Find(name).SetActive(false);
+                Back();                          // each panel's own back button closes it
+                Assert.False(SceneBuilder.Find(name).activeSelf);
             }
             Back();                              // the store's back button goes to the menu
             Assert.Equal("menu_new", SceneManager.GetActiveScene().name);

@@ -58,13 +58,18 @@ public class UIButtonScale : MonoBehaviour
 {
 }
 
-// A tap sets target active (state true) or inactive.
+// A tap (or a "Send", as the back key gives) sets target active (state true) or inactive.
 public class UIButtonActivate : MonoBehaviour
 {
 	public GameObject target;
 	public bool state = true;
 
 	void OnClick()
+	{
+		Send();
+	}
+
+	void Send()
 	{
 		NGUITools.SetActive(target, state);
 	}
