@@ -81,6 +81,9 @@ public class ChallengeManager : Singleton<ChallengeManager> {
 			if (Count >= Current.goal) {
 				State = ChallengeState.COMPLETED;
 				Profile.AddGold(Current.reward, true);
+				GameObject globals = GameObject.Find("_Main Camera");
+				if (globals != null)
+					globals.SendMessage("UpdateGoldUI");
 				PopUpManager.GetInstance().ShowChallengeMessage(Localization.Get("STR_CHALLENGE_COMPLETED"),
 					string.Format(Localization.Get("STR_" + Current.type), Current.goal, Current.goal),
 					PopUpManager.PopUpButtons.CLAIM, null, string.Empty, Current.reward);

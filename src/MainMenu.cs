@@ -77,6 +77,9 @@ public class MainMenu : MonoBehaviour {
             PopUpManager.PopUpButtons.CLAIM, null, string.Empty, 100);
 			// The 100 gold added here matches the amount shown in the popup above.
 			Profile.AddGold(100, true);
+			GameObject globals = GameObject.Find("_Main Camera");
+			if (globals != null)
+				globals.SendMessage("UpdateGoldUI");
 		}
 
 		if(PlayerPrefs.GetInt("UnlockedSurvival", 0) == 0){

@@ -88,6 +88,9 @@ public class QuestsManager : MonoBehaviour
 		int points = System.Convert.ToInt32(obj.rewardData);
 		
 		Profile.AddGold(points, true);
+		GameObject globals = GameObject.Find("_Main Camera");
+		if (globals != null)
+			globals.SendMessage("UpdateGoldUI");
 
 		if (debug) {
 			print("event: claimed reward: \n    |_Gold Reward: " + points);

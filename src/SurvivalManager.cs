@@ -72,6 +72,9 @@ public class SurvivalManager : MonoBehaviour {
 		totalEnemiesKilled += cleared.enemies + (cleared.boss ? 1 : 0);
 		if (cleared.gemPrize > 0) {
 			Profile.AddGem(cleared.gemPrize, true);
+			GameObject globals = GameObject.Find("_Main Camera");
+			if (globals != null)
+				globals.SendMessage("UpdateGoldUI");
 		}
 		currentWave++;
 		if (currentWave < waves.Length) {

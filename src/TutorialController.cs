@@ -253,6 +253,7 @@ public class TutorialController : MonoBehaviour {
 		case 13:
 			Profile.AddGold(Constants.TUTORIAL_GOLD_AMOUNT, true);
 			Profile.AddGem(Constants.TUTORIAL_GEM_AMOUNT, true);
+			globalsTarget.SendMessage("UpdateGoldUI");
 			break;
 		case 14:
 			store.ShowItemStoreAndSnapToArmor();
@@ -363,6 +364,7 @@ public class TutorialController : MonoBehaviour {
 		} else if (currentStep.currencyAddedOnClick.currency == ItemCost.CURRENCY_TYPE.GEM) {
 			Profile.AddGem(currentStep.currencyAddedOnClick.cost, false);
 		}
+		globalsTarget.SendMessage("UpdateGoldUI");
 		
 		if (currentStep.materialQtAddedOnClick > 0) {
 			Profile.AddMaterial(currentStep.materialAddedOnClick, currentStep.materialQtAddedOnClick);

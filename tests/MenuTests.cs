@@ -40,6 +40,7 @@ namespace Tests
             Assert.Equal(new[] { 72000, 144000, 216000 }, PushNotificationsAndroid.instance.scheduled.Select(n => n.seconds));
             Assert.Equal("Daily Bonus | Welcome back! Here is your daily bonus.\n+100", PopUpText);
             Assert.Equal(100, Profile.gold);
+            Assert.Equal("100", Text("HUD/label_gold"));
             Tap("PopUp/ButtonClaim");
 
             Tap("ButtonShare");
