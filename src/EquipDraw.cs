@@ -184,10 +184,10 @@ public class EquipDraw : MonoBehaviour
     {
         // Only slots 0 to 3 exist; other values are ignored.
         if (itemIndex < 0 || itemIndex > 3) return;
-        if (upgrades[itemIndex]) return;
+        if (upgrades[itemIndex] || !hasDrawn) return;
 
-        // Each slot can be upgraded once, and the cost is charged only when the slot is not yet
-        // upgraded.
+        // Each slot of a drawn set can be upgraded once, and the cost is charged only when the
+        // slot is not yet upgraded.
         if (Profile.Charge(Constants.TOURNAMENT_UPGRADE_COST))
         {
             upgrades[itemIndex] = true;

@@ -62,6 +62,11 @@ public class ItemBuffs : MonoBehaviour
 	{
 		foreach(StatModifierByLevel buff in buffsByLevel)
 		{
+            // The flat Health that ActivateStatMods adds in the same cases goes first, while the
+            // raised max still holds it.
+            if (statController != null && buff.ModifierType == StatModifierType.Percent && buff.StatName == StatType.Health
+                && (!Profile.levelHasStarted || Constants.gameMode == Constants.GAME_MODE.TIME_CHALLENGE || Constants.gameMode == Constants.GAME_MODE.INFINITY || Constants.gameMode == Constants.GAME_MODE.LEAGUE))
+                statController.RemoveModifier(new StatModifier(StatType.Health, StatModifierType.Flat, buff.TransformToStatModifier(level, 0f).Amount));
             if (statController != null)
                 statController.RemoveModifier(buff.TransformToStatModifier(level, 0f).Clone() as StatModifier);
 		}

@@ -40,10 +40,10 @@ public class Store : MonoBehaviour {
 	private shopState currentState;
 
 	/// <summary>
-	/// Holds eight slots, filled by GetButtonsArray; slot 7 stays null when Constants.OI_VERSION is
+	/// Holds nine slots, filled by GetButtonsArray; slot 7 stays null when Constants.OI_VERSION is
 	/// set, so every loop over it checks for null.
 	/// </summary>
-	private GameObject[] StoreButtons = new GameObject[8];
+	private GameObject[] StoreButtons = new GameObject[9];
 	
 	public GameObject[] notInPlayphone;
 
@@ -529,6 +529,7 @@ public class Store : MonoBehaviour {
 		StoreButtons[4] = ButtonPermanentEquipment;
 		StoreButtons[5] = ButtonCurrency;
 		StoreButtons[6] = ButtonSkills;
+		StoreButtons[8] = ButtonShop;
 		//if player has OI version, then don't display the Gems button
 		if(!Constants.OI_VERSION){
 			StoreButtons[7] = ButtonGems;

@@ -86,9 +86,7 @@ public class TournamentItemCard : MonoBehaviour
 
     void UpdateStats(ItemBuffs buffs, StoreItem.ItemType itemType, bool upgraded)
     {
-        // Stat rows beyond the buff count are deactivated here, and nothing here turns them back
-        // on. An item with more stats that later uses this card still shows only the rows left
-        // active.
+        // Stat rows beyond the buff count are deactivated, and the rows in use are turned back on.
         int length = buffs.buffsByLevel.Length;
         for (int i = 0; i < statList.childCount; i++)
         {
@@ -98,6 +96,7 @@ public class TournamentItemCard : MonoBehaviour
 
             if (i < length)
             {
+                t.gameObject.SetActive(true);
                 icon.spriteName = IconDictionary.statName_IconsDct[buffs.buffsByLevel[i].StatName];
 
                 // Amount index 1 is the upgraded value and index 0 the normal one.
@@ -108,7 +107,7 @@ public class TournamentItemCard : MonoBehaviour
                     case StatModifierType.Flat:
                         // The bracketed hex values are NGUI colour codes, green for a gain and red
                         // for a loss.
-                        label.text = (amount > 0) ? "[3ce900]" + "+" + amount.ToString("[3ce900]00") : "[e90000]" + amount.ToString("[e90000]00");
+                        label.text = (amount > 0) ? "[3ce900]" + "+" + amount.ToString("00") : "[e90000]" + amount.ToString("00");
                         break;
                     case StatModifierType.Percent:
                         label.text = (amount > 0) ? "[3ce900]" + Localization.Get("STR_MAX_LEVEL") + " " + "+" + amount.ToString() : "[e90000]" + Localization.Get("STR_MAX_LEVEL") + amount.ToString();
@@ -136,6 +135,7 @@ public class TournamentItemCard : MonoBehaviour
 
             if (i < length)
             {
+                t.gameObject.SetActive(true);
                 icon.spriteName = ItemUpgrade.statIconsDct[storeItem.statsToShow[i]];
                 // Skill stats are read at level 2 when upgraded and level 1 otherwise, matching
                 // the level EquipDraw sets.
@@ -165,6 +165,7 @@ public class TournamentItemCard : MonoBehaviour
             upgradeButtonCost.alpha = 1;
             upgradeButtonCurrency.spriteName = (Constants.TOURNAMENT_UPGRADE_COST.currency == ItemCost.CURRENCY_TYPE.Coin) ? "icon_coin" : "icon_gem";
             upgradeButtonCurrency.alpha = 1;
+            upgradeStar.alpha = 0;
         }
         else
         {

@@ -226,6 +226,11 @@ namespace Tests
             Assert.Equal(105f, Stats.GetStatValue(StatType.HP));      // and +5 flat before a level
             Assert.True(Active("armor_02_helmet"));
             Assert.False(Active("armor_01_helmet"));
+            Stats.AddStatValue(StatType.HP, -20);
+            player.SendMessage("DeactivateArmorStatMods", 0);
+            player.SendMessage("ActivateArmorStatMods", 0);
+            Assert.Equal(85f, Stats.GetStatValue(StatType.HP));       // the flat Health went with the old activation
+            Stats.AddStatValue(StatType.HP, 20);
 
             Profile.levelHasStarted = true;
             player.SendMessage("DeactivateArmorStatMods", 0);

@@ -48,7 +48,7 @@ namespace Tests
             int[] d = Array.ConvertAll(Drawn.Split(','), int.Parse);
             Assert.Equal(Localization.Get("STR_SHOP_ARMOR_0" + (d[1] + 1)), Text("CardArmor/label_name"));
             Assert.Equal(Localization.Get("skill_0" + (d[3] + 1) + "_NAME"), Text("CardSkill/label_name"));
-            Assert.EndsWith((6 * (d[1] + 1)).ToString("00"), Text("CardArmor/card/StatList/Stat01/StatLabel"));
+            Assert.Equal("[3ce900]+" + (6 * (d[1] + 1)).ToString("00"), Text("CardArmor/card/StatList/Stat01/StatLabel"));
             Assert.Equal("1", Text("CardConsumable/card/label_quantity"));
 
             Tap("TournamentStore/ButtonPlay");
@@ -98,6 +98,9 @@ namespace Tests
             Open("ButtonTournament");
             Tap("TabDraw");
             Assert.False(Get<TournamentItemCard>("CardWeapon").upgradeButton.gameObject.activeInHierarchy);   // nothing drawn yet
+            SetGold(250);
+            Find("TabEquipDraw").SendMessage("UpgradeWeaponButton");
+            Assert.Equal(250, Profile.gold);
             SetGold(0);
             Tap("ButtonDraw", 1f);
             string drawn = Drawn;

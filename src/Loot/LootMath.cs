@@ -19,7 +19,10 @@ namespace Loot
             int count = rate.Length;
             // With zero or one weight, index 0 is returned.
             if (count <= 1)
+            {
+                Random.state = s;
                 return 0;
+            }
             int index = -1;
             float num = 0f;
             float val = 0f;
