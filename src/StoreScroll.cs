@@ -31,7 +31,7 @@ public class StoreScroll : MonoBehaviour
 
 	void Awake()
 	{
-		panel = (UIScrollView)GetComponent<UIScrollView>();
+		panel = GetComponent<UIScrollView>();
 		// Each offset is the negated item x minus 5, e.g. an item at x=805 gives -800, so the
 		// panel moves left until the item sits near its left edge.
 		snapPositions [2] = (GameObject.Find("000Consumable01").transform.localPosition.x - 5) * -1;
@@ -111,20 +111,20 @@ public class StoreScroll : MonoBehaviour
     /// <param name="fromGame"></param>
     public void SnapToSequence(bool fromGame)
     {
-        var version = fromGame ? SEQUENCES.fromGame : SEQUENCES.fromStore;
+        var sequence = fromGame ? SEQUENCES.fromGame : SEQUENCES.fromStore;
 
         // The key is the enum name plus "Sequence", e.g. "fromStoreSequence", so store and
         // gameplay keep separate counters.
-        var sequenceNumber = PlayerPrefs.GetInt(version + "Sequence", 0);
-        // The counter runs 0..(int)version inclusive, so the store cycles six slots (0-5) and
+        var sequenceNumber = PlayerPrefs.GetInt(sequence + "Sequence", 0);
+        // The counter runs 0..(int)sequence inclusive, so the store cycles six slots (0-5) and
         // gameplay two (0-1); snapSequentialItemsPositions must hold at least six entries.
-        var nextSaveSequence = (sequenceNumber + 1) > (int)version ? 0 : (sequenceNumber + 1);
-        PlayerPrefs.SetInt(version + "Sequence", nextSaveSequence);
+        var nextSaveSequence = (sequenceNumber + 1) > (int)sequence ? 0 : (sequenceNumber + 1);
+        PlayerPrefs.SetInt(sequence + "Sequence", nextSaveSequence);
 
 		// Uses the stored value before the increment, so the first call snaps to slot 0.
 		position = new Vector3(snapSequentialItemsPositions[sequenceNumber].localPosition.x * -1 + 5, -240, -47.86f);
 
-		StartCoroutine (SnapWithDelay (position, version == SEQUENCES.fromStore ? 0.25f : 0));
+		StartCoroutine (SnapWithDelay (position, sequence == SEQUENCES.fromStore ? 0.25f : 0));
     }
 
 	/// <summary>

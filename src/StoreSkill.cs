@@ -424,11 +424,11 @@ public class StoreSkill : MonoBehaviour
 	}
 
 	void UpdateUpgradeButton () {
-		string sprice = string.Empty;
+		string buttonLabel = string.Empty;
 		if (selectedSkillLevel < Constants.MAX_ITEM_LEVEL) {
 			// upgradeCost is indexed by the current level, so it needs MAX_ITEM_LEVEL entries,
 			// with entry n being the price to go from level n to n+1.
-			sprice = selectedStoreItem.upgradeCost[selectedSkillLevel].cost.ToString();
+			buttonLabel = selectedStoreItem.upgradeCost[selectedSkillLevel].cost.ToString();
 			if (selectedStoreItem.upgradeCost[selectedSkillLevel].currency == ItemCost.CURRENCY_TYPE.COINS) {
 				upgradeButtonCoin.spriteName = "icon_coin";
 			} else if (selectedStoreItem.upgradeCost[selectedSkillLevel].currency == ItemCost.CURRENCY_TYPE.DIAMONDS) {
@@ -438,12 +438,12 @@ public class StoreSkill : MonoBehaviour
 
 			SetButtonActive(upgradeButton, true);
 		} else {
-			sprice = Localization.Get("STR_MAX_LEVEL");
+			buttonLabel = Localization.Get("STR_MAX_LEVEL");
 			upgradeButtonCoin.alpha = 0;
 
 			SetButtonActive(upgradeButton, false);
 		}
-		upgradeButtonLabel.text = sprice;
+		upgradeButtonLabel.text = buttonLabel;
 	}
 
 	private void SetButtonActive(GameObject button, bool active) {

@@ -44,9 +44,9 @@ public class TournamentStore : MonoBehaviour {
 		
 		// This relies on storeTabs being in enum order: index 0 holds the Rewards screen and index
 		// 1 holds the equip draw.
-		rewardsScreen = storeTabs[0].GetComponent<RewardsScreen>();
+		rewardsScreen = storeTabs[(int)TOURNAMENT_STORE_TABS.Rewards].GetComponent<RewardsScreen>();
 		survivalMgr = GameObject.Find("Survival").GetComponent<SurvivalManager>();
-		equipDraw = storeTabs[1].GetComponent<EquipDraw>();
+		equipDraw = storeTabs[(int)TOURNAMENT_STORE_TABS.EquipDraw].GetComponent<EquipDraw>();
 		
 		
 		
@@ -65,8 +65,8 @@ public class TournamentStore : MonoBehaviour {
 			IAPTabButtons[1].SetActive (true);
 			drawButton.localPosition = new Vector2(0, drawButton.localPosition.y);
 		}
-			IAPButtons[2].SetActive (false);
-			IAPButtons[1].SetActive (false);
+		IAPButtons[2].SetActive (false);
+		IAPButtons[1].SetActive (false);
 		if(!Constants.FREE_GOLDBUTTON)
 			IAPButtons[0].SetActive (false);
 		
@@ -145,8 +145,7 @@ public class TournamentStore : MonoBehaviour {
 		
 			// Only PVP and Nextpeer matches are blocked when the device is offline. Survival still
 			// starts.
-			bool r = Application.internetReachability != NetworkReachability.NotReachable;
-			if (r == false)
+			if (Application.internetReachability == NetworkReachability.NotReachable)
 		
 			{
 				if (Constants.gameMode == Constants.GAME_MODE.PVP ||
@@ -165,12 +164,12 @@ public class TournamentStore : MonoBehaviour {
 				survivalMgr.Init();
 				break;
 			case Constants.GAME_MODE.PVP:
-				// In Nextpeer mode only the loading UI is shown here. Nothing in this method
-				// starts that match.
 				loadingUI.SetActive(true);
 				NextpeerGameManager.LaunchNextpeerGame();
 				break;
 			case Constants.GAME_MODE.NEXTPEER:
+				// In Nextpeer mode only the loading UI is shown here. Nothing in this method
+				// starts that match.
 				loadingUI.SetActive(true);
 				break;
 			}
