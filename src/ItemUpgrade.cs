@@ -215,11 +215,11 @@ public class ItemUpgrade : MonoBehaviour
     }
 
     /// <summary>
-    /// Compares level 1 against level 5, so each Amount array used here must hold at least five
+    /// Compares level 1 against MAX_ITEM_LEVEL (5), so each Amount array used here must hold at least five
     /// values. A kind that falls back to 0 at both levels reads as unchanged.
     /// </summary>
     public bool StatAmountChanges(UpgradeType type, Skill skill)
     {
-        return (GetAmountByType(type, skill, 1) != GetAmountByType(type, skill, 5));
+        return (GetAmountByType(type, skill, 1) != GetAmountByType(type, skill, Constants.MAX_ITEM_LEVEL));
     }
 }

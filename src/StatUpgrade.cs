@@ -28,9 +28,9 @@ public class StatUpgrade : MonoBehaviour {
 		statController = GameObject.FindWithTag("Player").GetComponent<StatController>();
 		globalsTarget = GameObject.Find("_Main Camera");
 		int i = 0;		
-		foreach(Transform sprite in statUpList) {
-			statUpSlots[i] = sprite;
-			statUpLabels[i] = sprite.transform.Find("label_stat").GetComponent<UILabel>();
+		foreach(Transform slot in statUpList) {
+			statUpSlots[i] = slot;
+			statUpLabels[i] = slot.Find("label_stat").GetComponent<UILabel>();
 			i++;
 		}
 
@@ -180,7 +180,7 @@ public class StatUpgrade : MonoBehaviour {
 
 	void DrawStatUpLabels() {
 		for (int i = 0; i < statUpLabels.Length; i ++) {
-			string sstat = string.Empty;
+			string statValue = string.Empty;
 			string colorLevels = "[ffffff]";
 			float startStat = 0.0f;
 			if (baseBuffs[i].ModifierType == StatModifierType.Flat) {
@@ -188,11 +188,11 @@ public class StatUpgrade : MonoBehaviour {
 			} else if (baseBuffs[i].ModifierType == StatModifierType.Max) {
 				startStat = statController.GetStatStartingMaxValue(baseBuffs[i].StatName); 
 			}
-			sstat = (startStat + CalculateTimesToApply(toUpdatePoints[i], i) * baseBuffs[i].Amount).ToString();
+			statValue = (startStat + CalculateTimesToApply(toUpdatePoints[i], i) * baseBuffs[i].Amount).ToString();
 			if (toUpdatePoints[i] > 0) {
 				colorLevels = "[00cc00]";
 			}
-			statUpLabels[i].text = colorLevels + sstat;
+			statUpLabels[i].text = colorLevels + statValue;
 		}
 	}
 
