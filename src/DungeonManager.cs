@@ -32,7 +32,7 @@ public class DungeonManager : MonoBehaviour {
 	public string worldName;
 	public int starsNeeded;
 	public int completionTime;
-	public int[] dungeonsStars = new int[8];
+	public int[] dungeonsStars = new int[Constants.MAX_LEVELS];
 	public Texture2D[] lightMaps;
 
 	public struct World {
@@ -76,8 +76,7 @@ public class DungeonManager : MonoBehaviour {
 		DungeonManager.worlds = new List<World>();
 
 		for(int i=0; i<worldsTextAsset.Length;i++) {
-			World world;
-			world = new World();
+			World world = new World();
 
 			Stream stream = new MemoryStream(worldsTextAsset[i].bytes);
 			XmlTextReader reader = new XmlTextReader(stream);
@@ -96,8 +95,7 @@ public class DungeonManager : MonoBehaviour {
 			XElement dungeonsElement = rootElement.Element("dungeons");
 			world.dungeons = new List<World.Dungeon>();
 			foreach(XElement dungeonElement in dungeonsElement.Elements()) {
-				World.Dungeon dgLevel;
-				dgLevel = new World.Dungeon();
+				World.Dungeon dgLevel = new World.Dungeon();
 				
 				// An unrecognised size leaves the enum's default value.
 				switch(dungeonElement.Attribute("size").Value) {
@@ -187,8 +185,7 @@ public class DungeonManager : MonoBehaviour {
 				foreach(XElement enemyTypeElement in dungeonElement.Element("enemies").Elements()) {
 					List<World.Dungeon.Enemy> enemyList = new List<World.Dungeon.Enemy>();
 					foreach(XElement enemyElement in enemyTypeElement.Elements()) {
-						World.Dungeon.Enemy enemy;
-						enemy = new World.Dungeon.Enemy();
+						World.Dungeon.Enemy enemy = new World.Dungeon.Enemy();
 
 						enemy.prefab = enemyElement.Attribute("prefab_name").Value;
 						if(enemyElement.Attribute("qt") != null) {
@@ -312,16 +309,13 @@ public class DungeonManager : MonoBehaviour {
 		
 		// The "0" is always prefixed, not padded: level 3 gives "level_03_world_<id>" and level 12
 		// gives "level_012_world_<id>".
-		int nStar= PlayerPrefs.GetInt("level_0"+level+"_world_" + worlds[worldNumber].id , 0);
-		return nStar;
+		return PlayerPrefs.GetInt("level_0"+level+"_world_" + worlds[worldNumber].id , 0);
 
 	}
 	
 	public int GetLevelSave(int level, string worldID) {
 		
-		int nStar= PlayerPrefs.GetInt("level_0"+level+"_world_" + worldID , 0);
-
-		return nStar;
+		return PlayerPrefs.GetInt("level_0"+level+"_world_" + worldID , 0);
 
 		
 	}

@@ -167,8 +167,7 @@ public class TutorialController : MonoBehaviour {
 		
 		if (step == 9) {
 			// Step 9 waits until FIRST_GAME_KEY has been set to a value other than 0.
-			int unkeyedLockOpenGames = PlayerPrefs.GetInt(Constants.FIRST_GAME_KEY, 0);
-			if (unkeyedLockOpenGames == 0) {
+			if (PlayerPrefs.GetInt(Constants.FIRST_GAME_KEY, 0) == 0) {
 				return;
 			}
 		}
@@ -317,7 +316,7 @@ public class TutorialController : MonoBehaviour {
 			button.transform.localScale = new Vector3(75f, 75f, 1f);
 		} else {
 			button.transform.position = textBoxLabel.transform.position;
-			button.transform.localScale = new Vector2(textBoxBG.GetComponent<UISprite>().width, textBoxBG.GetComponent<UISprite>().height);
+			button.transform.localScale = new Vector2(textBoxBG.width, textBoxBG.height);
 		}
 	}
 	

@@ -24,14 +24,14 @@ public class WorldCard : MonoBehaviour {
 
 	void Start(){
 	
-		draggablePanel = this.gameObject.transform.parent.parent.GetComponent<UIScrollView>();
+		draggablePanel = this.transform.parent.parent.GetComponent<UIScrollView>();
 		dungeon = GameObject.Find("Dungeon");
 		dungeonMgr = dungeon.GetComponent<DungeonManager>();
 		worldCount = dungeon.GetComponent<DungeonManager>().worldsTextAsset.Length;
 		// The world number is the second character of the object name, e.g. a name like "W3" gives
 		// index 2; this only works for one-digit worlds.
 		worldIndex = int.Parse(this.name.Substring(1,1)) - 1;
-		levelGrid = (UIGrid) this.transform.Find("Card").Find("Grid_level").GetComponent<UIGrid>();
+		levelGrid = this.transform.Find("Card").Find("Grid_level").GetComponent<UIGrid>();
 		UpdateWorldInfo();
 		PopulateGrid();
 
@@ -65,7 +65,7 @@ public class WorldCard : MonoBehaviour {
 
 			if(i==0){
 				//First level is always unlocked and has to have its data updated
-				((UILabel) levelGrid.transform.Find("0"+(i+1)+".levelButton_0"+(i+1)).Find("Label").GetComponent<UILabel>()).text = "0"+(i+1);
+				levelGrid.transform.Find("0"+(i+1)+".levelButton_0"+(i+1)).Find("Label").GetComponent<UILabel>().text = "0"+(i+1);
 				levelGrid.transform.Find("0"+(i+1)+".levelButton_0"+(i+1)).GetComponent<LevelButton>().SetButtonActive();
 				levelGrid.transform.Find("0"+(i+1)+".levelButton_0"+(i+1)).GetComponent<LevelButton>().AddStars (dungeon.GetComponent<DungeonManager>().GetLevelSave (i,worldIndex));
 			}
@@ -75,7 +75,7 @@ public class WorldCard : MonoBehaviour {
 				// A level unlocks once the previous level has at least one star.
 				if(dungeon.GetComponent<DungeonManager>().GetLevelSave (i-1,worldIndex) > 0){
 					//Da pra dar unlock
-					((UILabel) levelGrid.transform.Find("0"+(i+1)+".levelButton_0"+(i+1)).Find("Label").GetComponent<UILabel>()).text = "0"+(i+1);
+					levelGrid.transform.Find("0"+(i+1)+".levelButton_0"+(i+1)).Find("Label").GetComponent<UILabel>().text = "0"+(i+1);
 					levelGrid.transform.Find("0"+(i+1)+".levelButton_0"+(i+1)).GetComponent<LevelButton>().SetButtonActive();
 					levelGrid.transform.Find("0"+(i+1)+".levelButton_0"+(i+1)).GetComponent<LevelButton>().AddStars (dungeon.GetComponent<DungeonManager>().GetLevelSave (i,worldIndex));
 				}else{
@@ -89,14 +89,14 @@ public class WorldCard : MonoBehaviour {
 		PlayerPrefs.SetInt("world"+worldIndex+"_stars",GetTotalWorldStars());
 		PlayerPrefs.Save();
 
-		((UILabel) this.transform.Find("Card").Find("label_level_stars").GetComponent<UILabel>()).text = (GetTotalWorldStars()).ToString("00/24");
+		this.transform.Find("Card").Find("label_level_stars").GetComponent<UILabel>().text = GetTotalWorldStars().ToString("00/24");
 
 
 	}
 
 	private void UpdateWorldInfo(){
 
-		worldName = (UILabel) this.transform.Find("Card").Find("label_world_name").GetComponent<UILabel>();
+		worldName = this.transform.Find("Card").Find("label_world_name").GetComponent<UILabel>();
 		worldName.text = dungeon.GetComponent<DungeonManager>().GetWorldName(worldIndex);
 	}
 

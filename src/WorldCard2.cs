@@ -39,13 +39,13 @@ public class WorldCard2 : MonoBehaviour {
 	void Start()
 	{
 	
-		draggablePanel = this.gameObject.transform.parent.parent.GetComponent<UIScrollView>();
+		draggablePanel = this.transform.parent.parent.GetComponent<UIScrollView>();
 		dungeon = GameObject.Find("Dungeon");
 		dungeonMgr = dungeon.GetComponent<DungeonManager>();
 		// This is one less than the number of world assets, unlike WorldCard.
 		worldCount = dungeon.GetComponent<DungeonManager>().worldsTextAsset.Length-1;
 		worldIndex = int.Parse(this.name.Substring(1,1)) - 1;
-		worldGrid = this.gameObject.transform.parent.GetComponent<WorldGrid>();
+		worldGrid = this.transform.parent.GetComponent<WorldGrid>();
 		levelGrid = GameObject.Find("LevelGrid").GetComponent<UIGrid>();
 
 		// Start sets the lock state once; Update then keeps it in line as the star total changes.
@@ -60,8 +60,7 @@ public class WorldCard2 : MonoBehaviour {
 		UpdateWorldInfo();
 
 		//Select last world entered
-		int index = PlayerPrefs.GetInt("lastWorldIndex",0);
-		if(worldIndex == index){
+		if(worldIndex == PlayerPrefs.GetInt("lastWorldIndex",0)){
 			SelectedCard();
 		}
 	}
@@ -72,7 +71,7 @@ public class WorldCard2 : MonoBehaviour {
 			lockedSprite.depth = 0;
 			lockedText.text = string.Empty;
 
-			totalStarsLabel.GetComponent<UILabel>().text = GetTotalWorldStars().ToString("00/24");
+			totalStarsLabel.text = GetTotalWorldStars().ToString("00/24");
 
 			starSprite.depth = 7;
 			lockedBar.depth = 0;
@@ -85,9 +84,9 @@ public class WorldCard2 : MonoBehaviour {
 
 			// This is the gap still to earn, e.g. a requirement of 10 with 6 owned shows 4, and
 			// the singular text is used only when the gap is exactly 1.
-			int starsNeeded = dungeon.GetComponent<DungeonManager>().GetStarsNeeded(worldIndex) - worldGrid.totalStars;
-			string starStr = Localization.Get(starsNeeded > 1 ? "STR_LOCKED_STARS" : "STR_LOCKED_STAR");
-			lockedText.text = string.Format(starStr, starsNeeded);
+			int starsMissing = dungeon.GetComponent<DungeonManager>().GetStarsNeeded(worldIndex) - worldGrid.totalStars;
+			string starStr = Localization.Get(starsMissing > 1 ? "STR_LOCKED_STARS" : "STR_LOCKED_STAR");
+			lockedText.text = string.Format(starStr, starsMissing);
 			totalStarsLabel.text = string.Empty;
 
 			starSprite.depth = 0;
@@ -187,7 +186,7 @@ public class WorldCard2 : MonoBehaviour {
 		worldName = this.transform.Find("Card").Find("label_world_name").GetComponent<UILabel>();
 
 		if(worldUnlocked){
-			totalStarsLabel.GetComponent<UILabel>().text = (GetTotalWorldStars()).ToString("00/24");
+			totalStarsLabel.text = GetTotalWorldStars().ToString("00/24");
 		}
 
 		worldName.text = string.Empty;
@@ -216,9 +215,7 @@ public class WorldCard2 : MonoBehaviour {
 			SpringPanel.Begin(draggablePanel.gameObject, new Vector3(Mathf.Clamp(-transform.localPosition.x + Screen.width/4f, -1060/2, 10/2), -112, draggablePanel.transform.localPosition.z), 5f);
 
 			// The key uses the zero-based index, so the first world reads "STR_WORLD_NAME_00".
-			string worldKey = "STR_WORLD_NAME_0" + worldIndex;
-			string worldName = Localization.Get(worldKey);
- 			worldGrid.selectedWorldName.text = worldName;
+			worldGrid.selectedWorldName.text = Localization.Get("STR_WORLD_NAME_0" + worldIndex);
 			PopulateGrid ();
 
 			// The remembered level is restored only after the grid has been filled for this world.

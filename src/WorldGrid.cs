@@ -25,7 +25,7 @@ public class WorldGrid : MonoBehaviour
 	public UILabel selectedWorld3StarsReq;
 	public GameObject target;
 	Flurry analytics;
-	bool checkHighestUnlockedWorld = false;
+	bool highestUnlockedWorldChecked = false;
 	
 	void Awake()
     {
@@ -51,7 +51,7 @@ public class WorldGrid : MonoBehaviour
 		PopulateWorlds();
 		// Leaves the progress, achievement and unlock work for the first LateUpdate, which runs it
 		// once.
-		checkHighestUnlockedWorld = false;
+		highestUnlockedWorldChecked = false;
 		CalculateTotalStars();
 		// Once more than one star has been earned, totalMatches is raised to at least 2 and never
 		// lowered here.
@@ -77,7 +77,7 @@ public class WorldGrid : MonoBehaviour
 	
 	void LateUpdate ()
     {
-		if(checkHighestUnlockedWorld == false)
+		if(highestUnlockedWorldChecked == false)
         {
 			ChallengeManager.instance.CheckProgress();
 				
@@ -89,7 +89,7 @@ public class WorldGrid : MonoBehaviour
 	
 			SetHighestUnlockedWorld ();
 			AchievementsManager.instance.Save ();
-			checkHighestUnlockedWorld = true;
+			highestUnlockedWorldChecked = true;
 			
 			//TUTORIAL
 			if(TutorialController.tutorialOn && selectedWorldIndex == 0)
@@ -121,14 +121,12 @@ public class WorldGrid : MonoBehaviour
 		int result = 0;
 		// Bounded by the constants rather than worldCount, so it can cover worlds that have no
 		// card.
-		int world = Constants.MAX_WORLDS;
-		int level = Constants.MAX_LEVELS;
 		
 		//goes through the worlds (0 - MAX_WORLDS)
-		for(int i=0;i<world;i++)
+		for(int i=0;i<Constants.MAX_WORLDS;i++)
 		{
 			//goes through levels (0 - MAX_LEVELS)
-		   for(int j=0;j<level;j++)
+		   for(int j=0;j<Constants.MAX_LEVELS;j++)
 			{
 			   // GetLevelSave takes the level first and the world second; only a saved value of
 			   // exactly 3 counts.
@@ -149,9 +147,9 @@ public class WorldGrid : MonoBehaviour
 		}
 		// Reposition only after every card has been added; the parent is then moved back to x = 0.
 		grid.GetComponent<UIGrid>().Reposition();
-		Vector3 pos = transform.parent.transform.localPosition;
+		Vector3 pos = transform.parent.localPosition;
 		pos.x = 0;
-		transform.parent.transform.localPosition = pos;
+		transform.parent.localPosition = pos;
     }
 	
 	void SetHighestUnlockedWorld ()
@@ -206,7 +204,7 @@ public class WorldGrid : MonoBehaviour
 	void UpdateReqLabel(int worldIndex, int levelIndex)
 	{
 		int seconds = dungeon.GetComponent<DungeonManager>().GetCompletionTime(worldIndex, levelIndex);
-		selectedWorld3StarsReq.text = string.Format(Localization.Get("STR_3_STARS_REQ"), Constants.TimeToString((float)seconds));
+		selectedWorld3StarsReq.text = string.Format(Localization.Get("STR_3_STARS_REQ"), Constants.TimeToString(seconds));
 	}
 	
 	public void LoadLevel()
@@ -282,14 +280,12 @@ public class WorldGrid : MonoBehaviour
 
 	public bool IsLockedWorld(int index)
 	{
-		bool result = false;
-		return result;
+		return false;
 	}
 	
 	public bool IsLockedLevel(int index)
 	{
-		bool result = false;
-		return result;
+		return false;
 	}
 	
 	public void ShowUnlockPopup()
