@@ -117,16 +117,16 @@ public class AdsManager : MonoBehaviour
     /// </summary>
     public static bool OnWachedChest()
     {
-        GameTimer freeChestRestTimer = GameTimerManager.instance.GetTimer("matchChest");
+        GameTimer matchChestTimer = GameTimerManager.instance.GetTimer("matchChest");
 
         if (
             Constants.FREE_CHEST_SPAN > 0 &&
-            freeChestRestTimer != null &&
+            matchChestTimer != null &&
             DateTimeServerU.synced &&
-            freeChestRestTimer.value > 0
+            matchChestTimer.value > 0
             )
         {
-            freeChestRestTimer.Add(-1);
+            matchChestTimer.Add(-1);
             GameTimerManager.instance.GetTimer("freeChest").Add(1);
             PopUpManager.GetInstance().Show(Localization.Get("STR_FREE_CHEST"), Localization.Get("STR_YOU_GOT") + " 1 " + Localization.Get("STR_FREE_CHEST"), PopUpManager.PopUpButtons.OK);
             return true;
@@ -191,7 +191,7 @@ public class AdsManager : MonoBehaviour
         OnAdDisplay(false);
     }
 
-    static void RewardedVideoAdRewardedEvent(IronSourcePlacement obj)
+    static void RewardedVideoAdRewardedEvent(IronSourcePlacement placement)
     {
         OnRewardedWatched();
     }

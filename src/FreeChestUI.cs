@@ -76,8 +76,6 @@ public class FreeChestUI : Singleton<FreeChestUI> {
         anim.Play(animName);
         yield return null;
 
-        var info = anim.GetCurrentAnimatorStateInfo(0);
-
         // The first frame after Play can still report the old state, so wait until the requested
         // state is current.
         while ( !anim.GetCurrentAnimatorStateInfo(0).IsName(animName)) {
@@ -250,17 +248,15 @@ public class FreeChestUI : Singleton<FreeChestUI> {
 
                 // Play that sweet sweet animation and claim the reward!
                 StartCoroutine(PlayAnimation(m_chestAnimator, "open", ( ) => {
-                    {
-                        GameObject mainCamera = GameObject.Find("_Main Camera");
-                        if ( mainCamera != null ) {
-                            mainCamera.SendMessage("UpdateGoldUI", SendMessageOptions.RequireReceiver);
-                        }
-
-                        // OK babe, you can ask for more now!
-                        m_opened = true;
-                        m_dropIndex = 0;
-                        NextReward();
+                    GameObject mainCamera = GameObject.Find("_Main Camera");
+                    if ( mainCamera != null ) {
+                        mainCamera.SendMessage("UpdateGoldUI", SendMessageOptions.RequireReceiver);
                     }
+
+                    // OK babe, you can ask for more now!
+                    m_opened = true;
+                    m_dropIndex = 0;
+                    NextReward();
                 }
             ));
 
@@ -313,8 +309,8 @@ public class FreeChestUI : Singleton<FreeChestUI> {
         m_rewardLabel.alpha = 0;
 
         // Relies on the dictionary handing back keys and values in the same order each time.
-        string key = m_rewards.Keys.ElementAt((int) m_dropIndex);
-        int value = m_rewards.Values.ElementAt((int) m_dropIndex);
+        string key = m_rewards.Keys.ElementAt(m_dropIndex);
+        int value = m_rewards.Values.ElementAt(m_dropIndex);
 
         // Pick local reward text and additional properties
         if ( key.Equals("gold") ) {

@@ -40,24 +40,20 @@ public class InitPlugins : MonoBehaviour {
 
 		// Setup language
 		string language = "English";
-		string languageCode = "en";
 		// Only Portuguese and Japanese have their own entries; every other system language falls
 		// back to English.
 		switch ( Application.systemLanguage ) {
 
 			case SystemLanguage.Portuguese:
 				language = "Portuguese";
-				languageCode = "pt";
 				break;
 
 			case SystemLanguage.Japanese:
 				language = "Japanese";
-				languageCode = "ja";
 				break;
 
 			default:
 				language = "English";
-				languageCode = "en";
 				break;
 		}
 		// Written on every launch, so the system language always overrides a stored choice.

@@ -57,7 +57,7 @@ public class TournamentManager : MonoBehaviour
         // tournamentStoreComponent has to be set before this point; it is set only in Init.
         tournamentStoreComponent.loadingUI.SetActive(false);
 
-        if (tournamentStore.gameObject.activeSelf)
+        if (tournamentStore.activeSelf)
         {
             Debug.Log("TournamentStart 02");
             Replay();
@@ -150,9 +150,9 @@ public class TournamentManager : MonoBehaviour
         }
     }
 
-    public void SetCompletedGames(int x)
+    public void SetCompletedGames(int count)
     {
-        completedGames = x;
+        completedGames = count;
         PlayerPrefs.SetInt(Constants.TOURNAMENT_COMPLETED_GAMES_KEY, completedGames);
     }
 }

@@ -21,21 +21,21 @@ public class TournamentRewards : MonoBehaviour {
 	}
 	
 	public void Init () {
-		winnerRewardLabel.text = (Constants.TOURNAMENT_WINNER_REWARD.cost).ToString();
-		othersRewardLabel.text = (Constants.TOURNAMENT_OTHERS_REWARD.cost).ToString();
+		winnerRewardLabel.text = Constants.TOURNAMENT_WINNER_REWARD.cost.ToString();
+		othersRewardLabel.text = Constants.TOURNAMENT_OTHERS_REWARD.cost.ToString();
 		// The label shows a Collect button once the threshold is reached or passed; otherwise it
 		// shows progress as completed games over the threshold.
 		if (tournamentMgr.completedGames >= Constants.TOURNAMENT_GAMES_TO_SPECIAL_REWARD) {
 			specialRewards.SetActive(false);
 			specialButton.SetActive(true);
 			specialTitleLabel.text = Localization.Get("STR_TOURNAMENT_SPECIAL_REWARD_COLLECT");
-			specialButtonAmount.text = (Constants.TOURNAMENT_SPECIAL_REWARD.cost).ToString();
+			specialButtonAmount.text = Constants.TOURNAMENT_SPECIAL_REWARD.cost.ToString();
 			specialButtonCurrency.spriteName = (Constants.TOURNAMENT_SPECIAL_REWARD.currency == ItemCost.CURRENCY_TYPE.GEM) ? "icon_gem":"icon_gold";
 		} else {
 			specialButton.SetActive(false);
 			specialRewards.SetActive(true);
 			specialTitleLabel.text = string.Format(Localization.Get("STR_TOURNAMENT_SPECIAL_REWARD"), tournamentMgr.completedGames.ToString(), Constants.TOURNAMENT_GAMES_TO_SPECIAL_REWARD.ToString());
-			specialRewardLabel.text = (Constants.TOURNAMENT_SPECIAL_REWARD.cost).ToString();
+			specialRewardLabel.text = Constants.TOURNAMENT_SPECIAL_REWARD.cost.ToString();
 		}
 	}
 	
