@@ -25,7 +25,7 @@ public class LevelButton : MonoBehaviour
   /// </summary>
   private void setLevelNumber ()
   {
-    levelName = string.Empty + name.Substring (1,1);
+    levelName = name.Substring (1,1);
     levelNumber = int.Parse (levelName);
   }
     
@@ -35,7 +35,7 @@ public class LevelButton : MonoBehaviour
   /// </summary>
   private void setWorldNumber ()
   {
-    worldName = string.Empty + transform.parent.parent.parent.name.Substring (1,1);
+    worldName = transform.parent.parent.parent.name.Substring (1,1);
     worldNumber = int.Parse (worldName);
   }
     

@@ -63,14 +63,14 @@ public class QuestsManager : MonoBehaviour
 	
 	/// EVENT LISTENERS
 	// All events being loaded
-	void allEventsLoadedEvent(List<GPGEvent> el)
+	void allEventsLoadedEvent(List<GPGEvent> events)
 	{
-		int count = el.Count;
+		int count = events.Count;
 		string allEvents = string.Empty;
 		
 		for (int i = 0; i < count; i ++)
 		{
-			GPGEvent genericEvent = el[i];
+			GPGEvent genericEvent = events[i];
 
 			// The list is built even with debug off, so it costs string work on every load.
 			allEvents += ("  |_" + genericEvent.name + " " + genericEvent.eventId + " " + genericEvent.count + "\n");		
@@ -82,10 +82,10 @@ public class QuestsManager : MonoBehaviour
 	}
 
 	// Quest Reward recieved
-	void HandlequestClaimedRewardsForQuestMilestoneEvent( GPGQuestMilestone obj )
+	void HandlequestClaimedRewardsForQuestMilestoneEvent( GPGQuestMilestone milestone )
 	{
 		// The reward data is read as a gold amount. Non-numeric text throws, and null gives 0.
-		int points = System.Convert.ToInt32(obj.rewardData);
+		int points = System.Convert.ToInt32(milestone.rewardData);
 		
 		Profile.AddGold(points, true);
 		GameObject globals = GameObject.Find("_Main Camera");
@@ -100,27 +100,27 @@ public class QuestsManager : MonoBehaviour
 	}
 	
 	// Quest Completed
-	void HandlequestCompletedEvent( GPGQuest obj )
+	void HandlequestCompletedEvent( GPGQuest quest )
 	{
-		string rewardData = obj.currentMilestone.rewardData;
+		string rewardData = quest.currentMilestone.rewardData;
 		
 		if (debug) {
-			print("event: completed quest:\n    |_" + obj.name + " " + obj.questId + "\n    |_Reward: " + rewardData);
+			print("event: completed quest:\n    |_" + quest.name + " " + quest.questId + "\n    |_Reward: " + rewardData);
 		}
 	}
 
 	// Quest Accepted
-	void acceptedQuestEvent( GPGQuest obj )
+	void acceptedQuestEvent( GPGQuest quest )
 	{
 		if (debug) {
-			print("event: aceepted quest:\n    |_" + obj.name + " " + obj.questId);	
+			print("event: aceepted quest:\n    |_" + quest.name + " " + quest.questId);	
 		}
 
 		Popup("STR_QUEST_ACCEPT", 0);
 	}
 
 	public void Popup(string text, int value){
-		PopUpManager PopUp = PopUpManager.GetInstance();
+		PopUpManager popUpManager = PopUpManager.GetInstance();
 
 		string popUpText = string.Empty;
 		// A value of 0 shows the localized text without formatting, which is how the accept
@@ -132,7 +132,7 @@ public class QuestsManager : MonoBehaviour
 		}
 
 		
-		PopUp.Show(string.Empty, popUpText, PopUpManager.PopUpButtons.OK);
+		popUpManager.Show(string.Empty, popUpText, PopUpManager.PopUpButtons.OK);
 	}
 
 	public void AddEventListener()

@@ -2,8 +2,8 @@ using UnityEngine;
 
 public class StairsExit2 : MonoBehaviour
 {
-	private bool   m_sendEventA     = true;
-	private bool   m_sendEventB     = true;
+	private bool   m_sendOpenedEvent     = true;
+	private bool   m_sendClosedEvent     = true;
 
 	/// <summary>
 	/// Reports only during the tutorial, and each event at most once per instance.
@@ -14,14 +14,14 @@ public class StairsExit2 : MonoBehaviour
 		}
 		
 		if( opened ) {
-			if( m_sendEventA ) {
+			if( m_sendOpenedEvent ) {
 				PlayEvents.IncrementEvent("EVENT_ID_STAIRS_OPENED");
-				m_sendEventA = false;
+				m_sendOpenedEvent = false;
 			}
 		} else {
-			if( m_sendEventB ) {
+			if( m_sendClosedEvent ) {
 				PlayEvents.IncrementEvent("EVENT_ID_STAIRS_CLOSED");
-				m_sendEventB = false;
+				m_sendClosedEvent = false;
 			}
 		}
 	}

@@ -14,37 +14,37 @@ namespace Loot
         {
             // Keep Unity's shared random state so the time-based seed below does not change other
             // random sequences. It is put back after the draw.
-            Random.State s = Random.state;
+            Random.State savedState = Random.state;
             Random.InitState((int)System.DateTime.UtcNow.Ticks);
             int count = rate.Length;
             // With zero or one weight, index 0 is returned.
             if (count <= 1)
             {
-                Random.state = s;
+                Random.state = savedState;
                 return 0;
             }
             int index = -1;
-            float num = 0f;
-            float val = 0f;
+            float sum = 0f;
+            float roll = 0f;
             for (int i = 0; i < count; i++)
             {
                 rate[i] *= multiplier;
-                num += rate[i];
+                sum += rate[i];
             }
-            val += Random.Range(0, num);
-            num = 0;
+            roll += Random.Range(0, sum);
+            sum = 0;
             // For example, weights {1, 3} total 4. A roll up to 1 picks index 0, and a roll above
             // 1 picks index 1.
             for (int i = 0; i < count; i++)
             {
-                num += rate[i];
-                if (val <= num)
+                sum += rate[i];
+                if (roll <= sum)
                 {
                     index = i;
                     break;
                 }
             }
-            Random.state = s;
+            Random.state = savedState;
             return index;
         }
     }
