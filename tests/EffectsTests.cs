@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Jobs 22 (image effects on a camera render) and 26 (DebugYoonManager, TextCorrectorapFont).</summary>
+    /// <summary>The image effects on a camera render, DebugYoonManager and TextCorrectorapFont.</summary>
     public class EffectsTests : GameTest
     {
         static T Effect<T>(Shader shader = null) where T : ImageEffectBase

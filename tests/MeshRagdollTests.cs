@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Jobs 23 (CombineChildren) and 21 (EnemyRagdollController).</summary>
+    /// <summary>CombineChildren and EnemyRagdollController.</summary>
     public class MeshRagdollTests : GameTest
     {
         static MeshRenderer Part(string name, Transform parent, Mesh mesh, params Material[] materials)

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>The shop (jobs 6, 7), the item slots (8), item buffs and armor (9) and the stat upgrade (15).</summary>
+    /// <summary>The shop, the item slots, item buffs and armor, and the stat upgrade.</summary>
     public class ShopTests : GameTest
     {
         static void BootMenu(int gold = 0)
