@@ -215,7 +215,7 @@ public class ItemUpgrade : MonoBehaviour
     }
 
     /// <summary>
-    /// Compares level 1 against MAX_ITEM_LEVEL (5), so each Amount array used here must hold at least five
+    /// Compares level 1 against MAX_ITEM_LEVEL, so each Amount array used here must hold at least five
     /// values. A kind that falls back to 0 at both levels reads as unchanged.
     /// </summary>
     public bool StatAmountChanges(UpgradeType type, Skill skill)
